@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Tints this object's material green at start.
+/// </summary>
+[System.Serializable]
+public class Green : MonoBehaviour
+{
+	public Green()
+	{
+	}
+	public void Start()
+	{
+		(transform).renderer.material.color = Color.green;
+		return;
+	}
+}

@@ -1,0 +1,31 @@
+using System;
+using UnityEngine;
+
+[System.Serializable]
+public class JoystickResizer : MonoBehaviour {
+
+	/// <summary>
+	/// Size and position follow screen width. At 1920 px, the scale is 0.096 with y 0.1632, and x
+	/// and y become 192 / 1800 ≈ 0.107.
+	/// </summary>
+	public virtual void Awake() {
+		float screenWidth = 0.1f * Screen.width;
+		Debug.Log(screenWidth);
+		transform.localScale = Vector3.one * screenWidth / 2000;
+		float mod = transform.localScale.y * 1.7f;
+		Vector3 scale = transform.localScale;
+		scale.y = mod;
+		transform.localScale = scale;
+
+		float newX = screenWidth / 1800;
+		Vector3 pos = transform.position;
+		pos.x = newX;
+		transform.position = pos;
+
+		float newY = screenWidth / 1800;
+		Vector3 pos2 = transform.position;
+		pos2.y = newY;
+		transform.position = pos2;
+	}
+
+}
