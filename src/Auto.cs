@@ -127,7 +127,7 @@ public class Auto : MonoBehaviour
     public Transform cockpitAuto;
     public int layerMask;
 
-    public u updateAutoGui;
+    public CarGuiDisplay updateAutoGui;
 
     public GameObject carSparks;
 
@@ -246,6 +246,10 @@ public class Auto : MonoBehaviour
             if(this.transform.Find("DecisoriNC/DECISORE_LDX")) this.DECISORE_LDX = this.transform.Find("DecisoriNC/DECISORE_LDX").gameObject;
 
             colliderAuto = this.transform.Find("ColliderAuto");
+            colliderFL = this.transform.Find("ColliderFL");
+            colliderFR = this.transform.Find("ColliderFR");
+            colliderRL = this.transform.Find("ColliderRL");
+            colliderRR = this.transform.Find("ColliderRR");
 
             NebbiaAcqua = (this.transform.Find("NebbiaAcqua").GetComponent(typeof(ParticleSystem)) as ParticleSystem);
             NebbiaAcqua.enableEmission = false;
@@ -278,8 +282,8 @@ public class Auto : MonoBehaviour
             int layerMaskTerra = 1 << LayerMask.NameToLayer("Terra");
             layerMask = layerMaskPista | layerMaskTerra;
 
-            if(this.tag == "Player") updateAutoGui = (this.GetComponent(typeof(u)) as u);
-            else updateAutoGui = (Global.autoPlayer.GetComponent(typeof(u)) as u);
+            if(this.tag == "Player") updateAutoGui = (this.GetComponent(typeof(CarGuiDisplay)) as CarGuiDisplay);
+            else updateAutoGui = (Global.autoPlayer.GetComponent(typeof(CarGuiDisplay)) as CarGuiDisplay);
 
             cockpitAuto.parent = manubrio;
 
@@ -307,8 +311,8 @@ public class Auto : MonoBehaviour
             }
 
             f1_LP.SetActive(false);
-            f1_LP.SetActive(false);
-            f1_LP.SetActive(false);
+            f1_VLP.SetActive(false);
+            f1_VVLP.SetActive(false);
             modelloAllegeritoIndex = 0;
 
             if(Global.pistaInfo.is3d)
@@ -834,7 +838,8 @@ public class Auto : MonoBehaviour
 
             // This must run after physics control, because checkIsFermaAndThenReset compares the
             // nose position with the previous step's position.
-            lastPosition = this.gameObject.transform.position;
+            checkIsFermaAndThenReset();
+            lastPosition = punta.transform.position;
 
             if(this.tag == "Player"){
                 // The animation time maps steering of -90..90 into the clip's 0..1, scaled by 0.8.

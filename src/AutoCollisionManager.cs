@@ -57,6 +57,10 @@ public class AutoCollisionManager : MonoBehaviour
 			{
 				auto.inBox(true);
 			}
+			else if ((other).transform == auto.actualPIA)
+			{
+				auto.updateNextPIA();
+			}
 		}
 		return;
 	}

@@ -83,7 +83,7 @@ public class SorpassoCollisionManagerLightShared : MonoBehaviour {
 						}
 				
 					if( k != null && ((Transform)k.parent).gameObject != gameObject)
-						if(ob.renderer.bounds.Intersects(k.collider.bounds)){
+						if((ob == auto.DECISORE_PSX2 ? auto.DECISORE_PDX2 : ob == auto.DECISORE_PSX ? auto.DECISORE_PDX : auto.DECISORE_PDX3).renderer.bounds.Intersects(k.collider.bounds)){
 							 colpitoPDX = true;
 						}
 				}

@@ -9,7 +9,7 @@ public class Specifiche : MonoBehaviour {
     public int maxGiri = 18000;
 	public int minGiri = 2000;
 
-	public float ModifiableFactor = 50;//accelerazione
+	public float a = 50;//accelerazione
 	public float aNonModificata = 50;
 
 	public int giri;

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Vibration
+{
+	public static void Vibrate(long millisecondi)
+	{
+		Handheld.Vibrate();
+	}
+}
