@@ -31,7 +31,7 @@ public static class Program
             for (int i = 0; i < 50; i++) { avversario?.Fotogramma(); Loop.RunFrames(1); }
             Stampa(secondo, player, lista);
             bool finita = modo == "qualifiche" ? Application.loadedLevelName == "MainMenu"
-                : modo == "prove" ? player.giro == 0 && secondo >= 240
+                : modo == "prove" ? secondo >= 80
                 : modo == "multi" ? lista.lista.All(a => a.GetComponent<Auto>().tempoFineGara > 0)
                 : lista.lista.All(a => a.GetComponent<Auto>().garaFinita);
             if (finita && fine < 0) fine = secondo;

@@ -27,7 +27,7 @@ public static class Scena
         Global.nGiri = 3;
         Global.piove = false;
         Global.pistaInfo = new Pista();
-        Global.pistaInfo.tempi = new float[][] { new float[] { 36, 56, 82 }, new float[] { 33, 52, 76 }, new float[] { 31, 48, 71 } };
+        Global.pistaInfo.tempi = new float[][] { new float[] { 6.2f, 11.2f, 21.5f }, new float[] { 5.6f, 10.2f, 19.5f }, new float[] { 5.3f, 9.7f, 18.5f } };
         if (Global.multiplayerEnabled)
             PlayGamesPlatform.Instance.RealTime.CreateQuickGame(1, 1, 0, RaceManager.getInstance());
 
@@ -138,7 +138,8 @@ public static class Scena
     // A piece of track, a gate or a line across the track at a point, facing the direction of travel.
     static GameObject Traversa(string nome, Transform genitore, Vector3 punto, Vector3 direzione)
     {
-        var g = Scatola(nome, genitore, punto + Vector3.up, new Vector3(larghezzaPista, 4, 2), true);
+        var g = Scatola(nome, genitore, punto, new Vector3(larghezzaPista, 4, 2), true);
+        g.GetComponent<BoxCollider>().center = Vector3.up;
         g.transform.rotation = Quaternion.LookRotation(direzione);
         return g;
     }
@@ -167,7 +168,7 @@ public static class Scena
         Traversa("TraguardoArea", null, new Vector3(xTraguardo, 0, 0), Vector3.right);
         Traversa("Checkpoint1", null, new Vector3(300, 0, -75), Vector3.back);
         Traversa("Checkpoint2", null, new Vector3(150, 0, -150), -Vector3.right);
-        Scatola("PistaBox", null, new Vector3(60, 1, 20), new Vector3(100, 4, 12), true);
+        Scatola("PistaBox", null, new Vector3(60, 0, 20), new Vector3(100, 4, 12), true);
         // la griglia: due file sfalsate dietro il traguardo, rivolte verso x
         for (int i = 1; i <= 20; i++)
         {

@@ -148,14 +148,25 @@ namespace UnityEngine
             direzione = direzione.normalized;
             foreach (var c in Attivi().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0))
             {
+                // A box collider is hit in its own space, so a turned box gives a slanted surface.
+                Vector3 o = origine, d = direzione;
                 Bounds b = c.bounds;
+                var box = c as BoxCollider;
+                if (box)
+                {
+                    Vector3 s = box.transform.lossyScale;
+                    Quaternion inv = Quaternion.Inverse(box.transform.rotation);
+                    o = inv * (origine - box.transform.position); o = new Vector3(o.x / s.x, o.y / s.y, o.z / s.z);
+                    d = inv * direzione; d = new Vector3(d.x / s.x, d.y / s.y, d.z / s.z);
+                    b = new Bounds(box.center, box.size);
+                }
                 float tMin = 0, tMax = distanzaMax;
                 int asse = -1;
                 bool manca = false;
                 for (int i = 0; i < 3 && !manca; i++)
                 {
-                    if (Math.Abs(direzione[i]) < 1e-8f) { manca = origine[i] < b.min[i] || origine[i] > b.max[i]; continue; }
-                    float t1 = (b.min[i] - origine[i]) / direzione[i], t2 = (b.max[i] - origine[i]) / direzione[i];
+                    if (Math.Abs(d[i]) < 1e-8f) { manca = o[i] < b.min[i] || o[i] > b.max[i]; continue; }
+                    float t1 = (b.min[i] - o[i]) / d[i], t2 = (b.max[i] - o[i]) / d[i];
                     if (t1 > t2) (t1, t2) = (t2, t1);
                     if (t1 > tMin) { tMin = t1; asse = i; }
                     tMax = Math.Min(tMax, t2);
@@ -163,7 +174,8 @@ namespace UnityEngine
                 }
                 if (manca || tMin >= hit.distance) continue;
                 var normale = Vector3.zero;
-                if (asse >= 0) normale[asse] = -Math.Sign(direzione[asse]);
+                if (asse >= 0) normale[asse] = -Math.Sign(d[asse]);
+                if (box && asse >= 0) { Vector3 s = box.transform.lossyScale; normale = (box.transform.rotation * new Vector3(normale.x / s.x, normale.y / s.y, normale.z / s.z)).normalized; }
                 hit = new RaycastHit { point = origine + direzione * tMin, normal = normale, distance = tMin, collider = c };
             }
             return hit.collider;

@@ -225,7 +225,7 @@ namespace UnityEngine
             position = pos; rotation = rot;
         }
 
-        Vector3 lossyScale => genitore == null ? localScale : Vector3.Scale(genitore.lossyScale, localScale);
+        internal Vector3 lossyScale => genitore == null ? localScale : Vector3.Scale(genitore.lossyScale, localScale);
 
         public Vector3 position
         {
