@@ -35,6 +35,7 @@ static class Aiuto
     {
         auto.transform.position = new Vector3(x, 0, z);
         auto.transform.rotation = Quaternion.Euler(0, direzione, 0);
+        auto.rigidbody.velocity = Vector3.zero;
     }
 
     // Runs frames until the condition holds, at most the given simulated seconds.
