@@ -28,6 +28,7 @@ public static class Scena
         Global.piove = false;
         Global.pistaInfo = new Pista();
         Global.pistaInfo.tempi = new float[][] { new float[] { 6.2f, 11.2f, 21.5f }, new float[] { 5.6f, 10.2f, 19.5f }, new float[] { 5.3f, 9.7f, 18.5f } };
+        PlayGamesPlatform.Instance.RealTime.LeaveRoom();
         if (Global.multiplayerEnabled)
             PlayGamesPlatform.Instance.RealTime.CreateQuickGame(1, 1, 0, RaceManager.getInstance());
 

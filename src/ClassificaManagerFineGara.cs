@@ -19,11 +19,12 @@ public partial class ClassificaManager
 	}
 
 	/// <summary>
-	/// Online: a car's finish time (-1 when the race ends without one); the player's race is then over.
+	/// Online: a car's finish time, or -1 when the race ends without one (a finish time already
+	/// recorded stays); the player's race is then over.
 	/// </summary>
 	public void fineGaraMulti(float tempo, bool isPlayer, Auto auto)
 	{
-		auto.tempoFineGara = tempo;
+		if (tempo != -1) auto.tempoFineGara = tempo;
 		if (isPlayer) auto.garaFinita = true;
 		updatePosizioneFineGaraMulti();
 	}

@@ -54,8 +54,8 @@ namespace GooglePlayGames
         public void Leave(string participantId)
         {
             var p = GetParticipant(participantId);
-            partecipanti.Remove(p); riceventi.Remove(participantId);
             listener?.OnParticipantLeft(p);
+            partecipanti.Remove(p); riceventi.Remove(participantId);
         }
     }
 }
