@@ -21,6 +21,7 @@ public static class Scena
     public static SettingsManager Costruisci(string modo)
     {
         Loop.Reset();
+        Application.LoadLevel("Gara");
         Global.isGara = modo == "gara" || modo == "multi";
         Global.nAutoSinglePlayer = modo == "prove" ? 1 : 10;
         Global.multiplayerEnabled = Global.lanciandoMultiplayer = modo == "multi";
@@ -134,7 +135,12 @@ public static class Scena
         return g;
     }
 
-    static GameObject Pulsante(string nome, Transform genitore, Vector3 posizione) => Scatola(nome, genitore, posizione, new Vector3(4, 4, 1), true);
+    static GameObject Pulsante(string nome, Transform genitore, Vector3 posizione)
+    {
+        var g = Scatola(nome, genitore, posizione, new Vector3(4, 4, 1), true);
+        g.layer = LayerMask.NameToLayer("UI");
+        return g;
+    }
 
     // A piece of track, a gate or a line across the track at a point, facing the direction of travel.
     static GameObject Traversa(string nome, Transform genitore, Vector3 punto, Vector3 direzione)

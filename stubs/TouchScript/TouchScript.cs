@@ -1,7 +1,7 @@
 // Stand-in for the TouchScript touch library (not served by any registry), and the touch screen as
 // a device: a press on a point sends OnPress to the object hit there, moving sends OnTouchMoved to
-// that object, lifting sends OnRelease to it. The hit test takes an active collider whose bounds
-// hold the point in x and y.
+// that object, lifting sends OnRelease to it. The hit test takes an active collider on the UI layer
+// whose bounds hold the point in x and y.
 using System.Linq;
 using UnityEngine;
 using TouchScript.Gestures;
@@ -28,7 +28,7 @@ namespace TouchScript
         public bool GetHitTarget(Vector2 punto, out ITouchHit hit)
         {
             var c = Object.FindObjectsOfType(typeof(Collider)).Cast<Collider>()
-                .FirstOrDefault(x => x.enabled && x.bounds.min.x <= punto.x && punto.x <= x.bounds.max.x && x.bounds.min.y <= punto.y && punto.y <= x.bounds.max.y);
+                .FirstOrDefault(x => x.enabled && x.gameObject.layer == LayerMask.NameToLayer("UI") && x.bounds.min.x <= punto.x && punto.x <= x.bounds.max.x && x.bounds.min.y <= punto.y && punto.y <= x.bounds.max.y);
             hit = c ? new Tocco { Position = punto, Transform = c.transform } : null;
             return hit != null;
         }
