@@ -25,7 +25,6 @@ public static class Program
         settings.toggleIAPlayer(true);
         var player = Global.autoPlayer.GetComponent<Auto>();
         var lista = GameObject.Find("ListaAuto").GetComponent<ListaAutoManager>();
-        float fine = -1;
         for (int secondo = 1; secondo <= 900; secondo++)
         {
             for (int i = 0; i < 50; i++) { avversario?.Fotogramma(); Loop.RunFrames(1); }
@@ -34,8 +33,7 @@ public static class Program
                 : modo == "prove" ? secondo >= 80
                 : modo == "multi" ? lista.lista.All(a => a.GetComponent<Auto>().tempoFineGara > 0)
                 : lista.lista.All(a => a.GetComponent<Auto>().garaFinita);
-            if (finita && fine < 0) fine = secondo;
-            if (fine > 0) break;
+            if (finita) break;
         }
         var classifica = GameObject.Find("Classifica").GetComponent<ClassificaManager>();
         if (modo == "qualifiche")

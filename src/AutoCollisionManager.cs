@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Trigger handler for a car's collider: counts finish-line crossings in the wrong direction and
-/// forwards valid finish, checkpoint and pit-box events to the Auto.
+/// forwards valid finish, checkpoint and pit-box events, and the AI gate reached, to the Auto.
 /// </summary>
 [System.Serializable]
 public class AutoCollisionManager : MonoBehaviour
