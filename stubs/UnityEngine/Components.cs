@@ -150,15 +150,14 @@ namespace UnityEngine
             {
                 // A box collider is hit in its own space, so a turned box gives a slanted surface.
                 Vector3 o = origine, d = direzione;
-                Bounds b = c.bounds;
                 var box = c as BoxCollider;
+                Bounds b = box ? new Bounds(box.center, box.size) : c.bounds;
                 if (box)
                 {
                     Vector3 s = box.transform.lossyScale;
                     Quaternion inv = Quaternion.Inverse(box.transform.rotation);
                     o = inv * (origine - box.transform.position); o = new Vector3(o.x / s.x, o.y / s.y, o.z / s.z);
                     d = inv * direzione; d = new Vector3(d.x / s.x, d.y / s.y, d.z / s.z);
-                    b = new Bounds(box.center, box.size);
                 }
                 float tMin = 0, tMax = distanzaMax;
                 int asse = -1;
