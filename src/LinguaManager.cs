@@ -18,7 +18,10 @@ public class LinguaManager
 		{
 			testi = new Dictionary<string, string>();
 			foreach (string riga in (Resources.Load("Lingua/testi") as TextAsset).text.Split('\n'))
-				if (riga.IndexOf('=') > 0) testi[riga.Substring(0, riga.IndexOf('=')).Trim()] = riga.Substring(riga.IndexOf('=') + 1).Trim();
+			{
+				int uguale = riga.IndexOf('=');
+				if (uguale > 0) testi[riga.Substring(0, uguale).Trim()] = riga.Substring(uguale + 1).Trim();
+			}
 		}
 		string testo;
 		return testi.TryGetValue(chiave, out testo) ? testo : null;
