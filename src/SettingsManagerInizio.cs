@@ -113,6 +113,23 @@ public partial class SettingsManager
         Time.timeScale = 0f;
     }
 
+    /// <summary>
+    /// The settings window's close button, the reverse of openSettings: every panel takes input
+    /// again, the audio choice is applied and saved, and the game runs on.
+    /// </summary>
+    public virtual void closeSettings()
+    {
+        this.settingsAperto = false;
+        this.finestraSettings.SetActive(false);
+        CanvasGroup[] array = (CanvasGroup[])UnityEngine.Object.FindObjectsOfType(typeof(CanvasGroup));
+        for (int i = 0; i < array.Length; i++)
+        {
+            array[i].blocksRaycasts = true;
+        }
+        this.updateAudioSources();
+        Time.timeScale = 1f;
+    }
+
     public virtual void restart()
     {
         Time.timeScale = 1f;

@@ -103,6 +103,22 @@ public class ImpostazioniTest
         Assert.False(ModalDialog.aperta);
         Assert.Equal("Gara", Application.loadedLevelName);
 
+        // audio off and a new sensitivity in the window, then its close button: the race goes on
+        Aiuto.Trova<ToggleSiNo>("ToggleAudio").setValue(false);
+        settings.toggleAudio();
+        Aiuto.Trova<UnityEngine.UI.Slider>("SliderSensibilitaAccelerometro").value = 0.4f;
+        settings.updateSensibilitaAccelerometro();
+        settings.closeSettings();
+        Assert.False(settings.settingsAperto);
+        Assert.False(GameObject.Find("SettingsIngameWindow"));
+        Assert.True(Aiuto.Trova<CanvasGroup>("PanelComandi").blocksRaycasts);
+        Assert.All(Object.FindObjectsOfType(typeof(AudioSource)), a => Assert.True(((AudioSource)a).mute));
+        var partenza = Aiuto.Player.transform.position;
+        Input.PressKey(KeyCode.A);
+        Loop.RunSeconds(1);
+        Input.ReleaseKey(KeyCode.A);
+        Assert.True(Vector3.Distance(partenza, Aiuto.Player.transform.position) > 1);
+
         settings.domandaRestart();
         Assert.Equal("Ricominciare la corsa?", ModalDialog.istanza.testo.text);
         ModalDialog.istanza.premiSi();
@@ -113,6 +129,15 @@ public class ImpostazioniTest
         ModalDialog.istanza.premiSi();
         Assert.Equal("MainMenu", Application.loadedLevelName);
         Assert.True(Global.postGara);
+
+        // a new start on the same data reads both choices
+        Global.modificatoreAccelerometro = 1;
+        Application.persistentDataPath = Application.persistentDataPath;
+        settings = Scena.Costruisci("prove");
+        Loop.RunFrames(1);
+        Assert.False(settings.audioEnabled);
+        Assert.True(Aiuto.Player.GetComponent<AudioSource>().mute);
+        Assert.Equal(0.4f, Global.modificatoreAccelerometro);
     }
 
     [Fact]
