@@ -12,23 +12,37 @@ public class ComandiTest
         Aiuto.Avvia("prove", 0, () => PlayerPrefs.SetString("Sterzo", "true"));
         var auto = Aiuto.Player;
         var touch = TouchManager.Instance;
-        touch.Press(Punto("acceleratore"));
+        touch.Press(0, Punto("acceleratore"));
         Assert.True(auto.engine.accelera);
         // sliding onto the brake switches pedal; off both releases them
-        touch.Move(Punto("freno"));
+        touch.Move(0, Punto("freno"));
         Assert.False(auto.engine.accelera);
         Assert.True(auto.engine.frena);
-        touch.Move(new Vector2(0, 40));
+        touch.Move(0, new Vector2(0, 40));
         Assert.False(auto.engine.accelera || auto.engine.frena);
-        touch.Release();
+        touch.Release(0);
 
-        touch.Press(Punto("STERZO_DX"));
+        // one finger holds the throttle while the other steers right: faster and turning at once
+        touch.Press(0, Punto("acceleratore"));
+        touch.Press(1, Punto("STERZO_DX"));
         Assert.Equal(90, auto.sterzata);
-        touch.Move(Punto("STERZO_SX"));
-        Assert.Equal(-90, auto.sterzata);
-        touch.Move(new Vector2(0, 40));
+        float rotta = auto.transform.eulerAngles.y, velocita = auto.engine.velocita;
+        Loop.RunSeconds(1);
+        Assert.True(auto.engine.velocita > velocita + 10);
+        Assert.True(Utility.aggiustaAngolo(auto.transform.eulerAngles.y - rotta) > 5);
+        // lifting the steering finger straightens the car, the throttle stays held
+        touch.Release(1);
         Assert.Equal(0, auto.sterzata);
-        touch.Release();
+        Assert.True(auto.engine.accelera);
+        touch.Release(0);
+        Assert.False(auto.engine.accelera);
+
+        touch.Press(1, Punto("STERZO_DX"));
+        touch.Move(1, Punto("STERZO_SX"));
+        Assert.Equal(-90, auto.sterzata);
+        touch.Move(1, new Vector2(0, 40));
+        Assert.Equal(0, auto.sterzata);
+        touch.Release(1);
         Assert.Equal(0, auto.sterzata);
     }
 

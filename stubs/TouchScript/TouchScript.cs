@@ -1,7 +1,9 @@
 // Stand-in for the TouchScript touch library (not served by any registry), and the touch screen as
-// a device: a press on a point sends OnPress to the object hit there, moving sends OnTouchMoved to
-// that object, lifting sends OnRelease to it. The hit test takes an active collider on the UI layer
-// whose bounds hold the point in x and y.
+// a device with several fingers, each named by a number: a finger pressed on a point sends OnPress
+// to the object hit there, moving that finger sends OnTouchMoved to that object, lifting it sends
+// OnRelease to it. The hit test takes an active collider on the UI layer whose bounds hold the
+// point in x and y.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using TouchScript.Gestures;
@@ -17,7 +19,7 @@ namespace TouchScript
     public class TouchManager
     {
         public static TouchManager Instance { get; } = new TouchManager();
-        GameObject premuto;
+        readonly Dictionary<int, GameObject> premuti = new Dictionary<int, GameObject>();
 
         class Tocco : ITouch, ITouchHit
         {
@@ -33,24 +35,25 @@ namespace TouchScript
             return hit != null;
         }
 
-        // The device: a finger goes down on a point, slides to another, and is lifted.
-        public void Press(Vector2 punto)
+        // The device: a finger goes down on a point, slides to another, and is lifted; each finger
+        // keeps the object it went down on.
+        public void Press(int dito, Vector2 punto)
         {
-            premuto = GetHitTarget(punto, out var hit) ? hit.Transform.gameObject : null;
-            Invia("OnPress", new Gesture());
+            premuti[dito] = GetHitTarget(punto, out var hit) ? hit.Transform.gameObject : null;
+            Invia(dito, "OnPress", new Gesture());
         }
 
-        public void Move(Vector2 punto) => Invia("OnTouchMoved", new Tocco { Position = punto });
+        public void Move(int dito, Vector2 punto) => Invia(dito, "OnTouchMoved", new Tocco { Position = punto });
 
-        public void Release()
+        public void Release(int dito)
         {
-            Invia("OnRelease", new Gesture());
-            premuto = null;
+            Invia(dito, "OnRelease", new Gesture());
+            premuti.Remove(dito);
         }
 
-        void Invia(string messaggio, object argomento)
+        void Invia(int dito, string messaggio, object argomento)
         {
-            if (!premuto) return;
+            if (!premuti.TryGetValue(dito, out var premuto) || !premuto) return;
             foreach (var b in premuto.GetComponentsInChildren<MonoBehaviour>(false).Where(b => b.gameObject == premuto && b.enabled))
                 b.GetType().GetMethod(messaggio)?.Invoke(b, new[] { argomento });
         }
