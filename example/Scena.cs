@@ -162,15 +162,20 @@ public static class Scena
                 new Vector3(Math.Abs(d.x) + larghezzaPista, 1, Math.Abs(d.z) + larghezzaPista), true);
             pezzo.layer = LayerMask.NameToLayer("Pista");
         }
-        // the gates every 20 units, from the first one after the finish line
+        // the gates every 20 units along each straight, centred on it and clear of the corners (a
+        // car on the inside line cuts a corner), from the first one after the finish line round
+        // to the one on it: the finish straight is visited twice, after the line and up to it
         var porte = Oggetto("P_IA", null).transform;
-        for (float s = xTraguardo + 20; s < xTraguardo + 900 + 1; s += 20)
+        for (int lato = 0; lato <= 4; lato++)
         {
-            float p = s % 900;
-            int lato = p < 300 ? 0 : p < 450 ? 1 : p < 750 ? 2 : 3;
-            float inizio = new[] { 0f, 300, 450, 750 }[lato];
-            Vector3 a = angoli[lato], d = (angoli[(lato + 1) % 4] - a).normalized;
-            Traversa("P" + porte.childCount, porte, a + d * (p - inizio), d);
+            Vector3 a = angoli[lato % 4], d = angoli[(lato + 1) % 4] - a;
+            int n = (int)((d.magnitude - larghezzaPista - 2) / 20);
+            for (int k = 0; k <= n; k++)
+            {
+                float p = (d.magnitude - 20 * n) / 2 + 20 * k;
+                if (lato == 0 ? p > xTraguardo : lato < 4 || p <= xTraguardo)
+                    Traversa("P" + porte.childCount, porte, a + d.normalized * p, d);
+            }
         }
         Traversa("TraguardoArea", null, new Vector3(xTraguardo, 0, 0), Vector3.right);
         Traversa("Checkpoint1", null, new Vector3(300, 0, -75), Vector3.back);

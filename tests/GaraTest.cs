@@ -109,6 +109,41 @@ public class GaraTest
     }
 
     [Fact]
+    public void CurveAllInternoLaDistanzaCresceELaPosizioneResta()
+    {
+        Aiuto.Avvia("gara", 2, () => Global.bypassaSemaforo = true);
+        var player = Aiuto.Player;
+        var rivale = Aiuto.Auto(1);
+        rivale.GetComponent<IAAuto>().enabled = false;
+        // a lap on the inside line, each corner cut diagonally: the rival on it 10 units behind
+        var linea = new[] { (100, -9), (286, -9), (291, -14), (291, -136), (286, -141), (14, -141), (9, -136), (9, -14), (14, -9), (100, -9) }
+            .Select(p => new Vector3(p.Item1, 0, p.Item2)).ToArray();
+        void Metti(Auto auto, float s)
+        {
+            for (int i = 1; ; s -= Vector3.Distance(linea[i - 1], linea[i++]))
+                if (s <= Vector3.Distance(linea[i - 1], linea[i]))
+                {
+                    Vector3 d = linea[i] - linea[i - 1], p = linea[i - 1] + d.normalized * s;
+                    Aiuto.Posiziona(auto, p.x, p.z, Quaternion.LookRotation(d).eulerAngles.y);
+                    return;
+                }
+        }
+        float distanza = float.MinValue;
+        for (float s = 10; s < 815; s++)
+        {
+            Metti(player, s);
+            Metti(rivale, s - 10);
+            Loop.RunFrames(1);
+            // near a gate the nose beside its centre may lose a fraction of a unit
+            Assert.True(player.distanzaPistaPercorsa > distanza - 1);
+            distanza = Mathf.Max(distanza, player.distanzaPistaPercorsa);
+            // the standings of a frame rank the distances of the one before
+            if (s > 10) Assert.Equal(1, player.posizione);
+        }
+        Assert.True(distanza > 800);
+    }
+
+    [Fact]
     public void QualificaIntertempiNelPannelloEPosizioneFinale()
     {
         Aiuto.Avvia("qualifiche", 0, () => Global.bypassaSemaforo = true);
