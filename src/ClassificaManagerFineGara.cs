@@ -20,12 +20,12 @@ public partial class ClassificaManager
 
 	/// <summary>
 	/// Online: a car's finish time, or -1 when the race ends without one (a finish time already
-	/// recorded stays); the player's race is then over.
+	/// recorded stays); a car with a finish time has finished, and the player's race is then over.
 	/// </summary>
 	public void fineGaraMulti(float tempo, bool isPlayer, Auto auto)
 	{
 		if (tempo != -1) auto.tempoFineGara = tempo;
-		if (isPlayer) auto.garaFinita = true;
+		if (isPlayer || tempo != -1) auto.garaFinita = true;
 		updatePosizioneFineGaraMulti();
 	}
 
