@@ -60,8 +60,14 @@ public class RaceManager : RealTimeMultiplayerListener
 	private void segnaPronto(string participantId)
 	{
 		if (!partecipantiPronti.Contains(participantId)) partecipantiPronti.Add(participantId);
+		controllaPronti(null);
+	}
+
+	// The lights start once every participant who stays in the room (all but uscito) is ready.
+	private void controllaPronti(string uscito)
+	{
 		foreach (Participant p in PlayGamesPlatform.Instance.RealTime.GetConnectedParticipants())
-			if (!partecipantiPronti.Contains(p.ParticipantId)) return;
+			if (p.ParticipantId != uscito && !partecipantiPronti.Contains(p.ParticipantId)) return;
 		Global.semaforoEnabled = true;
 	}
 
@@ -79,6 +85,7 @@ public class RaceManager : RealTimeMultiplayerListener
 	{
 		GameObject auto = GameObject.Find("Auto" + participant.ParticipantId);
 		if (auto) ((ClassificaManager)GameObject.Find("Classifica").GetComponent(typeof(ClassificaManager))).rimuoviAvversariMulti(new GameObject[] { auto });
+		controllaPronti(participant.ParticipantId);
 	}
 
 	public void OnRealTimeMessageReceived(bool isReliable, string senderId, byte[] data)

@@ -87,6 +87,8 @@ public class MultiTest
         Stato("p2", 2, GameObject.Find("Autop2").transform.position, 50);
         Invia("p2", RaceManager.FINE_GARA, System.BitConverter.GetBytes(5f));
         Assert.Equal(5f, GameObject.Find("Autop2").GetComponent<Auto>().tempoFineGara);
+        // p2 has finished: leaving the room keeps its place in the results
+        PlayGamesPlatform.Instance.RealTime.Leave("p2");
         Input.PressKey(KeyCode.A);
         Assert.True(Aiuto.Finche(() => Aiuto.Player.garaFinita, 5));
         Assert.Contains(("p1", RaceManager.FINE_GARA), ricevuti);
@@ -99,11 +101,16 @@ public class MultiTest
     [Fact]
     public void ChiAbbandonaERimossoEDaSoliLaGaraFinisce()
     {
-        Avvia("p1", "p2");
+        Avvia("p1", "p2", "p3");
         PlayGamesPlatform.Instance.RealTime.ReportProgress(40);
         Loop.RunFrames(1);
         Assert.Equal(40, Aiuto.Trova<UnityEngine.UI.Slider>("SliderLoadingMultiplayer").value);
-        Pronti("p1", "p2");
+        // p3 is the only one not ready, and leaves: the lights start with those who stay
+        foreach (var id in new[] { "p1", "p2", "p3" }) Stato(id, 0, GameObject.Find("Auto" + id).transform.position, 0);
+        foreach (var id in new[] { "p1", "p2" }) Invia(id, RaceManager.SEMAFORO, new byte[0]);
+        Assert.False(Global.semaforoEnabled);
+        PlayGamesPlatform.Instance.RealTime.Leave("p3");
+        Assert.True(Global.semaforoEnabled);
 
         PlayGamesPlatform.Instance.RealTime.Leave("p1");
         var lista = Aiuto.Trova<ListaAutoManager>("ListaAuto");
