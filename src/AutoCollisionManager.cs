@@ -20,7 +20,7 @@ public class AutoCollisionManager : MonoBehaviour
 			// over 90 degrees counts as crossing backwards.
 			var inverseDir = Quaternion.LookRotation((transform.parent).rigidbody.velocity).eulerAngles.y;
 			var dir = (other).transform.eulerAngles.y;
-			if ((other).gameObject.name == ("TraguardoArea") && !(Mathf.Abs((inverseDir - dir)) <= 90))
+			if ((other).gameObject.name == ("TraguardoArea") && !(Mathf.Abs(Utility.aggiustaAngolo(inverseDir - dir)) <= 90))
 			{
 				// Each backward crossing must be undone by a forward one before a finish can
 				// count, so reversing over the line and back never scores a lap.
@@ -74,7 +74,7 @@ public class AutoCollisionManager : MonoBehaviour
 		{
 			var inverseDir = Quaternion.LookRotation((transform.parent).rigidbody.velocity).eulerAngles.y;
 			var dir = (other).transform.eulerAngles.y;
-			if ((other).gameObject.name == ("TraguardoArea") && !(Mathf.Abs((inverseDir - dir)) <= 90))
+			if ((other).gameObject.name == ("TraguardoArea") && !(Mathf.Abs(Utility.aggiustaAngolo(inverseDir - dir)) <= 90))
 			{
 				auto.checkPointsAlContrario++;
 			}

@@ -88,6 +88,14 @@ public class GaraTest
         Loop.RunSeconds(1.5f);
         Assert.Equal(0, player.checkPointsAlContrario);
         Assert.Equal(2, player.giro);
+
+        // a line facing 5 degrees crossed forwards at 355: a lap, in and out
+        GameObject.Find("TraguardoArea").transform.rotation = Quaternion.Euler(0, 5, 0);
+        Aiuto.Posiziona(player, 120, -8, 355);
+        player.engine.velocita = 100;
+        Loop.RunSeconds(1);
+        Assert.Equal(0, player.checkPointsAlContrario);
+        Assert.Equal(3, player.giro);
     }
 
     [Fact]
