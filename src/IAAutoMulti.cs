@@ -111,14 +111,15 @@ public class IAAutoMulti : MonoBehaviour {
 
 			distanzaDalPuntoGhost = Vector3.Distance(transform.position, ultimoGhostInfo.position);
 			// Beyond maxDistanza (5 units) the car jumps to the received pose instead of chasing
-			// it.
+			// it, and so has no distance or angle left to correct.
 			if (distanzaDalPuntoGhost > maxDistanza) {
 				transform.position = ultimoGhostInfo.position;
 				transform.rotation = ultimoGhostInfo.rotation;
+				distanzaDalPuntoGhost = 0;
 			} 
 
 			relativePos = ultimoGhostInfo.position - transform.position;
-            rotationPos = Quaternion.LookRotation(relativePos);
+            rotationPos = distanzaDalPuntoGhost > 0 ? Quaternion.LookRotation(relativePos) : transform.rotation;
             diffAngolo = Utility.aggiustaAngolo(rotationPos.eulerAngles.y - transform.rotation.eulerAngles.y);
             // If the received point is behind (|diff| >= 90), speed drops to 95%, otherwise it
             // rises to 105%. A received speed of 100 gives 95 or 105.
@@ -130,7 +131,7 @@ public class IAAutoMulti : MonoBehaviour {
             // adds 30 * 4 / 20 = 6 to the sent steering.
             auto.setSterzataIA(ultimoGhostInfo.sterzata + diffAngoloMax90 * distanzaDalPuntoGhost / 20f);
 
-			auto.transform.Translate(Mathf.Min(Mathf.Sin(diffAngolo), Mathf.Sign(diffAngolo) * distanzaDalPuntoGhost) * Time.deltaTime, 0f, 0f);
+			auto.transform.Translate(Mathf.Min(Mathf.Sin(diffAngolo * Mathf.Deg2Rad), Mathf.Sign(diffAngolo) * distanzaDalPuntoGhost) * Time.deltaTime, 0f, 0f);
 
             // Pedal states are copied straight from the latest packet.
             auto.acceleraIA(ultimoGhostInfo.accelera);

@@ -75,6 +75,18 @@ public class MultiTest
         Stato("p1", 2, lontano, 100);
         Loop.RunFrames(1);
         Assert.True(Vector3.Distance(lontano, remota.transform.position) < 0.5f);
+        // after the snap nothing is left to correct: the sent speed plus 5%, the sent steering
+        Assert.InRange(engine.velocita, 104.9f, 105.1f);
+        Assert.Equal(0f, remota.GetComponent<Auto>().sterzata);
+        // standing, a point 30 degrees to the right draws the car right by sin 30 = 0.5 units a second
+        var t = remota.transform;
+        void Fermo(float tempo, Vector3 punto) => Invia("p1", RaceManager.INFO, new MultiplayerExchangeParameters { tempo = tempo, position = punto, rotation = t.rotation }.toByteArray());
+        Fermo(3, t.position);
+        Loop.RunSeconds(1);
+        Vector3 destra = t.rotation * Vector3.right, prima = t.position;
+        Fermo(4, prima + Quaternion.Euler(0, 30, 0) * t.forward * 2);
+        Loop.RunFrames(1);
+        Assert.InRange(Vector3.Dot(t.position - prima, destra) / Time.deltaTime, 0.49f, 0.51f);
     }
 
     [Fact]
