@@ -44,7 +44,7 @@ public class Semaforo: MonoBehaviour {
             else if ((tempo > 5) && (tempo < 6) && (semaforo[4].activeSelf)) {
                 cambiaSemaforo(4);
             }
-            else if (tempo > 6 && tempo < 6.3f) {
+            else if (tempo > 6 && tempo < 6.3f && !Global.semaforoVerde) {
                 spegniTutti();
             }
             else if (tempo > 6.3f) {

@@ -54,6 +54,10 @@ public class GaraTest
         Assert.Equal(0, Accese());
         Assert.True(Global.semaforoVerde);
         Assert.True(Aiuto.Trova<AudioSource>("BeepSemaforo2").isPlaying);
+        // green once: its time is not moved on by the frames that follow
+        float verde = Global.orarioSemaforoVerde;
+        Loop.RunFrames(2);
+        Assert.Equal(verde, Global.orarioSemaforoVerde);
         Loop.RunSeconds(0.5f);
         Assert.False(semaforo.gameObject.activeSelf);
 
