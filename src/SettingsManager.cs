@@ -281,6 +281,7 @@ public partial class SettingsManager : MonoBehaviour
         // its place.
         if (isEnabled)
         {
+            this.accelerometroEnabled = !isEnabled;
             this.attivaCambioManualeSeSelezionato();
             GameObject.Find("freno").transform.localPosition = ((!this.sterzoEnabled) ? new Vector3(-14.50003f, -7.300027f, 0f) : new Vector3(14.21994f, -1.9f, 0f));
             ((InputAccelerometro)((Component)GameObject.Find("InputAccelerometro").transform).GetComponent(typeof(InputAccelerometro))).enabled = !this.sterzoEnabled;
@@ -289,7 +290,6 @@ public partial class SettingsManager : MonoBehaviour
             // on.
             this.joystickEnabled = false;
             ((Component)GameObject.Find("Joystick").transform.Find("Single Joystick")).gameObject.SetActive(this.joystickEnabled);
-            this.accelerometroEnabled = !isEnabled;
         }
         this.saveSettings();
     }
@@ -301,13 +301,13 @@ public partial class SettingsManager : MonoBehaviour
         this.joystickEnabled = isEnabled;
         if (isEnabled)
         {
+            this.accelerometroEnabled = !isEnabled;
             this.attivaCambioManualeSeSelezionato();
             GameObject.Find("freno").transform.localPosition = ((!this.joystickEnabled) ? new Vector3(-14.50003f, -7.300027f, 0f) : new Vector3(14.21994f, -1.9f, 0f));
             ((InputAccelerometro)((Component)GameObject.Find("InputAccelerometro").transform).GetComponent(typeof(InputAccelerometro))).enabled = !this.joystickEnabled;
             ((Component)GameObject.Find("Joystick").transform.Find("Single Joystick")).gameObject.SetActive(this.joystickEnabled);
             this.sterzoEnabled = false;
             ((Component)GameObject.Find("ComandiAuto").transform.Find("Sterzo")).gameObject.SetActive(false);
-            this.accelerometroEnabled = !isEnabled;
         }
         this.saveSettings();
     }

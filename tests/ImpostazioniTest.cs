@@ -73,6 +73,14 @@ public class ImpostazioniTest
         Assert.True(GameObject.Find("STERZO_DX"));
         Assert.False(settings.accelerometroEnabled);
         Assert.False(Aiuto.Trova<InputAccelerometro>("InputAccelerometro").enabled);
+        // without tilt the gears are automatic again, from the wheel and from the joystick
+        Assert.False(settings.cambioUp.activeSelf);
+        Assert.True(Aiuto.Player.engine.cambioAutomatico);
+        settings.toggleAccelerometro(true);
+        Assert.True(settings.cambioUp.activeSelf);
+        settings.toggleJoystick(true);
+        Assert.False(settings.cambioUp.activeSelf);
+        Assert.True(Aiuto.Player.engine.cambioAutomatico);
 
         Aiuto.Trova<ToggleSiNo>("ToggleIAPlayer").setValue(true);
         settings.toggleIAPlayer();
