@@ -180,7 +180,7 @@ public class CarGuiDisplay : UnityEngine.MonoBehaviour{
 
     public  virtual void updateGuiAfterCheckpointAvversari(Auto auto_, Pista.TipoTempo tipoTempo, float tempoRegistrato){
         var autoPlayer = ((Auto)(Global.autoPlayer.GetComponent(typeof(Auto))));
-        if (auto_.posizione == autoPlayer.posizione + 1 && auto_.giro == autoPlayer.giro && !(auto_.tempoAttualeGiro >= autoPlayer.giro + updatePanelPosizioniAfter)) {
+        if (auto_.posizione == autoPlayer.posizione + 1 && auto_.giro == autoPlayer.giro && !(auto_.tempoAttualeGiro >= autoPlayer.tempoAttualeGiro + updatePanelPosizioniAfter)) {
             if (panelPosizioni.activeSelf) {
             }
         }

@@ -120,14 +120,14 @@ public class ColoriAuto
 	}
 	/// <summary>
 	/// Returns a new texture filled from the saved PNG when one exists, otherwise the resource
-	/// texture itself; the source must not be null because its size is read first.
+	/// texture itself; with a saved PNG the source must not be null because its size is read.
 	/// </summary>
 	public static Texture2D RetrieveTexture(Texture2D texture, int index)
 	{
 		Texture2D retrieved;
-		var newTexture = new Texture2D((texture).width, (texture).height);
 		if (System.IO.File.Exists(((ColoriAuto.path + ("TextureAuto_") + ColoriAuto.getTextureNameByIndex(index)) + (".png"))))
 		{
+			var newTexture = new Texture2D((texture).width, (texture).height);
 			newTexture.LoadImage(System.IO.File.ReadAllBytes(((ColoriAuto.path + ("TextureAuto_") + ColoriAuto.getTextureNameByIndex(index)) + (".png"))));
 			retrieved = newTexture;
 		}
