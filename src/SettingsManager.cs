@@ -1,5 +1,4 @@
 using Boo.Lang;
-using Boo.Lang.Runtime;
 using GooglePlayGames.BasicApi.Multiplayer;
 using System;
 using System.Collections;
@@ -78,7 +77,7 @@ public partial class SettingsManager : MonoBehaviour
         catch (Exception ex)
         {
             // Logs the failing method, message and stack trace, with this component as context.
-            UnityEngine.Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("FormulaAngel-Error ", ex.TargetSite), " : "), ex.Message), " in SettingsManager.Awake "), ex.StackTrace), this);
+            UnityEngine.Debug.LogError("FormulaAngel-Error " + ex.TargetSite + " : " + ex.Message + " in SettingsManager.Awake " + ex.StackTrace, this);
         }
     }
 
@@ -86,7 +85,7 @@ public partial class SettingsManager : MonoBehaviour
     {
         if (isSinglePlayer)
         {
-            autoX.name = RuntimeServices.op_Addition("Auto", x);
+            autoX.name = "Auto" + x;
         }
         else
         {
@@ -143,7 +142,7 @@ public partial class SettingsManager : MonoBehaviour
         // qualifying goes to "Posizione20", and qualifying goes to "StartQualifiche".
         if (!isForQualifiche && Global.nAutoSinglePlayer > 1 || !(isSinglePlayer))
         {
-            this.moveAutoToVettorePosizione(autoX, GameObject.Find(RuntimeServices.op_Addition("Posizione", x)));
+            this.moveAutoToVettorePosizione(autoX, GameObject.Find("Posizione" + x));
         }
         else
         {
@@ -172,13 +171,13 @@ public partial class SettingsManager : MonoBehaviour
     {
         if (isSinglePlayer)
         {
-            autoX.name = RuntimeServices.op_Addition("Auto", x);
-            ((TextMesh)((Component)autoX.transform.Find("Nome")).GetComponent(typeof(TextMesh))).text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(stringaAuto, " "), x);
+            autoX.name = "Auto" + x;
+            ((TextMesh)((Component)autoX.transform.Find("Nome")).GetComponent(typeof(TextMesh))).text = stringaAuto + " " + x;
             ((IAAuto)autoX.GetComponent(typeof(IAAuto))).enabled = true;
         }
         else
         {
-            autoX.name = RuntimeServices.op_Addition("Auto", p.ParticipantId);
+            autoX.name = "Auto" + p.ParticipantId;
             // Online opponents are driven by network data, so solo AI is replaced by IAAutoMulti.
             // Destroy takes effect at the end of the frame, so both components briefly coexist.
             UnityEngine.Object.Destroy((IAAuto)autoX.GetComponent(typeof(IAAuto)));
@@ -202,7 +201,7 @@ public partial class SettingsManager : MonoBehaviour
         UnityEngine.Object.Destroy((CarGuiDisplay)autoX.gameObject.GetComponent(typeof(CarGuiDisplay)));
         UnityEngine.Object.Destroy(((Component)autoX.transform.Find("CockpitAuto")).gameObject);
         ((Component)autoX.transform.Find("Indicatore")).gameObject.SetActive(true);
-        this.moveAutoToVettorePosizione(autoX, GameObject.Find(RuntimeServices.op_Addition("Posizione", x)));
+        this.moveAutoToVettorePosizione(autoX, GameObject.Find("Posizione" + x));
         ColoriAuto.setRandomAutoMaterialColor(autoX);
     }
 

@@ -1,5 +1,4 @@
 using Boo.Lang;
-using Boo.Lang.Runtime;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi.Multiplayer;
 using System;
@@ -153,7 +152,7 @@ public partial class SettingsManager
                         autoPlayer.posizioneFinale = ((ClassificaManager)GameObject.Find("Classifica").GetComponent(typeof(ClassificaManager))).getPosizioneFineQualifiche(autoPlayer.tempoUltimoGiro);
                         autoPlayer.garaFinita = true;
                         this.Owner.GuiPosizioneFinaleQualifiche.SetActive(true);
-                        ((UnityEngine.UI.Text)this.Owner.GuiPosizioneFinaleQualifiche.GetComponent(typeof(UnityEngine.UI.Text))).text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("P", autoPlayer.posizioneFinale), "/"), Global.nAutoSinglePlayer);
+                        ((UnityEngine.UI.Text)this.Owner.GuiPosizioneFinaleQualifiche.GetComponent(typeof(UnityEngine.UI.Text))).text = "P" + autoPlayer.posizioneFinale + "/" + Global.nAutoSinglePlayer;
                         return this.Yield(2, new WaitForSeconds(5f));
                     case 2:
                         this.Owner.mainMenu();

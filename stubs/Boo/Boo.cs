@@ -1,5 +1,5 @@
 // Stand-in for the Boo language runtime (Boo.Lang is not served by any registry): what the
-// decompiled UnityScript of SettingsManager needs, the generator classes and string addition.
+// decompiled UnityScript of SettingsManager needs: the generator classes.
 // UnityScript.Lang has no type that the code uses; the namespace is declared so its using compiles.
 using System.Collections;
 using System.Collections.Generic;
@@ -25,16 +25,6 @@ namespace Boo.Lang
         public void Dispose() { }
         protected bool Yield(int state, T value) { _state = state; _current = value; return true; }
         protected bool YieldDefault(int state) { _state = state; _current = default; return true; }
-    }
-}
-
-namespace Boo.Lang.Runtime
-{
-    public static class RuntimeServices
-    {
-        public static string op_Addition(string a, string b) => a + b;
-        public static string op_Addition(string a, object b) => a + b;
-        public static string op_Addition(object a, string b) => a + b;
     }
 }
 
