@@ -64,10 +64,6 @@ public partial class SettingsManager : MonoBehaviour
 
     public bool finestraModaleAperta;
 
-    public SettingsManager()
-    {
-    }
-
     public virtual void Awake()
     {
         try
@@ -93,11 +89,11 @@ public partial class SettingsManager : MonoBehaviour
             ((Auto)autoX.GetComponent(typeof(Auto))).remoteControlled = true;
             if (p.Player != null && !string.IsNullOrEmpty(p.Player.DisplayName))
             {
-                ((TextMesh)((Component)autoX.transform.Find("Nome")).GetComponent(typeof(TextMesh))).text = p.Player.DisplayName;
+                ((TextMesh)autoX.transform.Find("Nome").GetComponent(typeof(TextMesh))).text = p.Player.DisplayName;
             }
             else
             {
-                ((TextMesh)((Component)autoX.transform.Find("Nome")).GetComponent(typeof(TextMesh))).text = p.DisplayName;
+                ((TextMesh)autoX.transform.Find("Nome").GetComponent(typeof(TextMesh))).text = p.DisplayName;
             }
         }
         if (!Global.piove)
@@ -109,8 +105,8 @@ public partial class SettingsManager : MonoBehaviour
         // run.
         autoX.tag = "Player";
         ColoriAuto.setAutoMaterialColorByIndex(autoX, PlayerPrefs.GetInt("indiceColoriAuto", 0));
-        ((Component)autoX.transform.Find("Indicatore")).gameObject.SetActive(true);
-        ((SpriteRenderer)((Component)autoX.transform.Find("Indicatore")).GetComponent(typeof(SpriteRenderer))).color = Color.white;
+        autoX.transform.Find("Indicatore").gameObject.SetActive(true);
+        ((SpriteRenderer)autoX.transform.Find("Indicatore").GetComponent(typeof(SpriteRenderer))).color = Color.white;
         ((IAAuto)autoX.GetComponent(typeof(IAAuto))).enabled = false;
         ((SmoothFollow)GameObject.Find("CameraMap").GetComponent(typeof(SmoothFollow))).target = autoX.transform.Find("PosizioneCameraMap");
         // The camera is attached by whichever follow script is active. With neither active it is
@@ -136,7 +132,7 @@ public partial class SettingsManager : MonoBehaviour
             ((SmoothFollow)this.cameraMirror.GetComponent(typeof(SmoothFollow))).target = autoX.transform.Find("PosizioneCameraMirror");
         }
         ((Auto)autoX.GetComponent(typeof(Auto))).smoothCamera = (SmoothFollow)this.cameraMain.GetComponent(typeof(SmoothFollow));
-        ((TextMesh)((Component)autoX.transform.Find("Nome")).GetComponent(typeof(TextMesh))).text = string.Empty;
+        ((TextMesh)autoX.transform.Find("Nome").GetComponent(typeof(TextMesh))).text = string.Empty;
         // && binds tighter than ||, so online cars always take "Posizione"+x. Solo races use
         // "Posizione"+x only outside qualifying with more than one car. A lone car outside
         // qualifying goes to "Posizione20", and qualifying goes to "StartQualifiche".
@@ -162,7 +158,7 @@ public partial class SettingsManager : MonoBehaviour
             rainObject.transform.SetParent(autoX.transform);
             rainObject.transform.localPosition = new Vector3(0, 0.2f, 0.3f);
         }
-        ((CarGuiDisplay)autoX.gameObject.GetComponent(typeof(CarGuiDisplay))).enabled = true;
+        ((CarGuiDisplay)autoX.GetComponent(typeof(CarGuiDisplay))).enabled = true;
         // cambiaTelecamera reads the car's audio and parts through this reference.
         Global.autoPlayer = autoX;
     }
@@ -172,7 +168,7 @@ public partial class SettingsManager : MonoBehaviour
         if (isSinglePlayer)
         {
             autoX.name = "Auto" + x;
-            ((TextMesh)((Component)autoX.transform.Find("Nome")).GetComponent(typeof(TextMesh))).text = stringaAuto + " " + x;
+            ((TextMesh)autoX.transform.Find("Nome").GetComponent(typeof(TextMesh))).text = stringaAuto + " " + x;
             ((IAAuto)autoX.GetComponent(typeof(IAAuto))).enabled = true;
         }
         else
@@ -180,14 +176,14 @@ public partial class SettingsManager : MonoBehaviour
             autoX.name = "Auto" + p.ParticipantId;
             // Online opponents are driven by network data, so solo AI is replaced by IAAutoMulti.
             // Destroy takes effect at the end of the frame, so both components briefly coexist.
-            UnityEngine.Object.Destroy((IAAuto)autoX.GetComponent(typeof(IAAuto)));
+            UnityEngine.Object.Destroy(autoX.GetComponent(typeof(IAAuto)));
             if (p.Player != null && !string.IsNullOrEmpty(p.Player.DisplayName))
             {
-                ((TextMesh)((Component)autoX.transform.Find("Nome")).GetComponent(typeof(TextMesh))).text = p.Player.DisplayName;
+                ((TextMesh)autoX.transform.Find("Nome").GetComponent(typeof(TextMesh))).text = p.Player.DisplayName;
             }
             else
             {
-                ((TextMesh)((Component)autoX.transform.Find("Nome")).GetComponent(typeof(TextMesh))).text = p.DisplayName;
+                ((TextMesh)autoX.transform.Find("Nome").GetComponent(typeof(TextMesh))).text = p.DisplayName;
             }
             autoX.AddComponent(typeof(IAAutoMulti));
         }
@@ -197,10 +193,10 @@ public partial class SettingsManager : MonoBehaviour
         }
         ((Auto)autoX.GetComponent(typeof(Auto))).setCambioAutomatico(true);
         // Opponents take no local input and need no HUD or cockpit.
-        UnityEngine.Object.Destroy((InputManager)autoX.gameObject.GetComponent(typeof(InputManager)));
-        UnityEngine.Object.Destroy((CarGuiDisplay)autoX.gameObject.GetComponent(typeof(CarGuiDisplay)));
-        UnityEngine.Object.Destroy(((Component)autoX.transform.Find("CockpitAuto")).gameObject);
-        ((Component)autoX.transform.Find("Indicatore")).gameObject.SetActive(true);
+        UnityEngine.Object.Destroy(autoX.GetComponent(typeof(InputManager)));
+        UnityEngine.Object.Destroy(autoX.GetComponent(typeof(CarGuiDisplay)));
+        UnityEngine.Object.Destroy(autoX.transform.Find("CockpitAuto").gameObject);
+        autoX.transform.Find("Indicatore").gameObject.SetActive(true);
         this.moveAutoToVettorePosizione(autoX, GameObject.Find("Posizione" + x));
         ColoriAuto.setRandomAutoMaterialColor(autoX);
     }
@@ -283,12 +279,12 @@ public partial class SettingsManager : MonoBehaviour
             this.accelerometroEnabled = !isEnabled;
             this.attivaCambioManualeSeSelezionato();
             GameObject.Find("freno").transform.localPosition = ((!this.sterzoEnabled) ? new Vector3(-14.50003f, -7.300027f, 0f) : new Vector3(14.21994f, -1.9f, 0f));
-            ((InputAccelerometro)((Component)GameObject.Find("InputAccelerometro").transform).GetComponent(typeof(InputAccelerometro))).enabled = !this.sterzoEnabled;
-            ((Component)GameObject.Find("ComandiAuto").transform.Find("Sterzo")).gameObject.SetActive(this.sterzoEnabled);
+            ((InputAccelerometro)GameObject.Find("InputAccelerometro").GetComponent(typeof(InputAccelerometro))).enabled = !this.sterzoEnabled;
+            GameObject.Find("ComandiAuto").transform.Find("Sterzo").gameObject.SetActive(this.sterzoEnabled);
             // Steering wheel, joystick and tilt are kept mutually exclusive when one is switched
             // on.
             this.joystickEnabled = false;
-            ((Component)GameObject.Find("Joystick").transform.Find("Single Joystick")).gameObject.SetActive(this.joystickEnabled);
+            GameObject.Find("Joystick").transform.Find("Single Joystick").gameObject.SetActive(this.joystickEnabled);
         }
         this.saveSettings();
     }
@@ -303,10 +299,10 @@ public partial class SettingsManager : MonoBehaviour
             this.accelerometroEnabled = !isEnabled;
             this.attivaCambioManualeSeSelezionato();
             GameObject.Find("freno").transform.localPosition = ((!this.joystickEnabled) ? new Vector3(-14.50003f, -7.300027f, 0f) : new Vector3(14.21994f, -1.9f, 0f));
-            ((InputAccelerometro)((Component)GameObject.Find("InputAccelerometro").transform).GetComponent(typeof(InputAccelerometro))).enabled = !this.joystickEnabled;
-            ((Component)GameObject.Find("Joystick").transform.Find("Single Joystick")).gameObject.SetActive(this.joystickEnabled);
+            ((InputAccelerometro)GameObject.Find("InputAccelerometro").GetComponent(typeof(InputAccelerometro))).enabled = !this.joystickEnabled;
+            GameObject.Find("Joystick").transform.Find("Single Joystick").gameObject.SetActive(this.joystickEnabled);
             this.sterzoEnabled = false;
-            ((Component)GameObject.Find("ComandiAuto").transform.Find("Sterzo")).gameObject.SetActive(false);
+            GameObject.Find("ComandiAuto").transform.Find("Sterzo").gameObject.SetActive(false);
         }
         this.saveSettings();
     }
@@ -322,11 +318,11 @@ public partial class SettingsManager : MonoBehaviour
             // With tilt on this reduces to cambioAutomatico: automatic gears take the first brake
             // position, and manual gears take the second.
             GameObject.Find("freno").transform.localPosition = ((!(!this.accelerometroEnabled || (this.accelerometroEnabled && !this.cambioAutomatico))) ? new Vector3(-14.50003f, -7.300027f, 0f) : new Vector3(14.21994f, -1.9f, 0f));
-            ((InputAccelerometro)((Component)GameObject.Find("InputAccelerometro").transform).GetComponent(typeof(InputAccelerometro))).enabled = this.accelerometroEnabled;
+            ((InputAccelerometro)GameObject.Find("InputAccelerometro").GetComponent(typeof(InputAccelerometro))).enabled = this.accelerometroEnabled;
             this.joystickEnabled = false;
-            ((Component)GameObject.Find("Joystick").transform.Find("Single Joystick")).gameObject.SetActive(false);
+            GameObject.Find("Joystick").transform.Find("Single Joystick").gameObject.SetActive(false);
             this.sterzoEnabled = false;
-            ((Component)GameObject.Find("ComandiAuto").transform.Find("Sterzo")).gameObject.SetActive(false);
+            GameObject.Find("ComandiAuto").transform.Find("Sterzo").gameObject.SetActive(false);
         }
         // The follow camera's tilt setting follows ruotaCamera even when tilt steering is off. The
         // accelerometer camera gets ruotaCamera only while tilt is on, and false otherwise.
@@ -370,10 +366,9 @@ public partial class SettingsManager : MonoBehaviour
         {
             cambioManuale = !this.cambioAutomatico;
         }
-        bool flag = cambioManuale;
-        ((Auto)GameObject.FindGameObjectWithTag("Player").GetComponent(typeof(Auto))).setCambioAutomatico(!flag);
-        this.cambioUp.SetActive(flag);
-        this.cambioDown.SetActive(flag);
+        ((Auto)GameObject.FindGameObjectWithTag("Player").GetComponent(typeof(Auto))).setCambioAutomatico(!cambioManuale);
+        this.cambioUp.SetActive(cambioManuale);
+        this.cambioDown.SetActive(cambioManuale);
     }
 
     public virtual void toggleIAPlayer() => this.toggleIAPlayer(((ToggleSiNo)GameObject.Find("ToggleIAPlayer").GetComponent(typeof(ToggleSiNo))).getValue());
@@ -530,8 +525,8 @@ public partial class SettingsManager : MonoBehaviour
     /// </summary>
     public virtual void changeAutoColor(GameObject auto, Color colore)
     {
-        ((Component)auto.transform.Find("modello3d/f1").transform.Find("Scocca")).renderer.material.color = colore;
-        ((Component)auto.transform.Find("modello3d/f1").transform.Find("Scocca")).renderer.material.SetColor("_MainColor", colore);
+        auto.transform.Find("modello3d/f1").Find("Scocca").renderer.material.color = colore;
+        auto.transform.Find("modello3d/f1").Find("Scocca").renderer.material.SetColor("_MainColor", colore);
     }
 
     public virtual void cambiaTelecamera(int telecameraSceltaNInput)
@@ -540,15 +535,15 @@ public partial class SettingsManager : MonoBehaviour
         // a value is stored it is kept, so later view changes scale from this first reading.
         if (this.volumeStandard == 0f || !(this.volumeStandard >= 0f))
         {
-            this.volumeStandard = ((Component)(AudioSource)Global.autoPlayer.GetComponent(typeof(AudioSource))).audio.volume;
+            this.volumeStandard = Global.autoPlayer.audio.volume;
         }
         if (this.volumeStandardMarcia == 0f || !(this.volumeStandardMarcia >= 0f))
         {
-            this.volumeStandardMarcia = ((Component)Global.autoPlayer.transform.Find("SuonoMarcia")).audio.volume;
+            this.volumeStandardMarcia = Global.autoPlayer.transform.Find("SuonoMarcia").audio.volume;
         }
         if (!this.casco)
         {
-            this.casco = ((Component)GameObject.FindGameObjectWithTag("Player").transform.Find("modello3d/f1/Casco")).gameObject;
+            this.casco = GameObject.FindGameObjectWithTag("Player").transform.Find("modello3d/f1/Casco").gameObject;
         }
         // -1 advances to the next view. Views cycle 0 → 1 → 2 → 0, and any value other than 1 or 2
         // falls to the default view and resets the index to 0.
@@ -561,8 +556,7 @@ public partial class SettingsManager : MonoBehaviour
             this.telecameraSceltaN++;
         }
         GameObject telecamera = this.cameraMain;
-        int scelta = this.telecameraSceltaN;
-        if (scelta == 1)
+        if (this.telecameraSceltaN == 1)
         {
             this.telecameraScelta = Global.cameraCar;
             this.telecameraPosition = Global.cameraCarPosition;
@@ -570,7 +564,7 @@ public partial class SettingsManager : MonoBehaviour
         }
         else
         {
-            if (scelta == 2)
+            if (this.telecameraSceltaN == 2)
             {
                 this.telecameraScelta = Global.cameraPrimaPersona;
                 this.telecameraPosition = Global.cameraPrimaPersonaPosition;
@@ -615,7 +609,7 @@ public partial class SettingsManager : MonoBehaviour
         // Only the default view (0) plays at full volume. Example: base 0.8 gives 0.4 in views 1
         // and 2, and a gear sound of 0.6 gives 0.2.
         Global.autoPlayer.audio.volume = ((this.telecameraSceltaN == 0) ? this.volumeStandard : (this.volumeStandard / 2f));
-        ((Component)Global.autoPlayer.transform.Find("SuonoMarcia")).audio.volume = ((this.telecameraSceltaN == 0) ? this.volumeStandardMarcia : (this.volumeStandardMarcia / 3f));
+        Global.autoPlayer.transform.Find("SuonoMarcia").audio.volume = ((this.telecameraSceltaN == 0) ? this.volumeStandardMarcia : (this.volumeStandardMarcia / 3f));
         // The helmet is hidden only in view 2, where it would block the first-person camera.
         this.casco.SetActive(this.telecameraSceltaN != 2);
         PlayerPrefs.SetInt("telecameraScelta", this.telecameraSceltaN);
