@@ -456,65 +456,41 @@ public partial class SettingsManager : MonoBehaviour
         {
             colore = Color.black;
         }
+        else if (indice == 1)
+        {
+            colore = Color.blue;
+        }
+        else if (indice == 2)
+        {
+            colore = Color.cyan;
+        }
+        else if (indice == 3)
+        {
+            colore = Color.gray;
+        }
+        else if (indice == 4)
+        {
+            colore = Color.green;
+        }
+        else if (indice == 5)
+        {
+            colore = Color.magenta;
+        }
+        else if (indice == 6)
+        {
+            colore = Color.red;
+        }
+        else if (indice == 7)
+        {
+            colore = Color.white;
+        }
+        else if (indice == 8)
+        {
+            colore = Color.yellow;
+        }
         else
         {
-            if (indice == 1)
-            {
-                colore = Color.blue;
-            }
-            else
-            {
-                if (indice == 2)
-                {
-                    colore = Color.cyan;
-                }
-                else
-                {
-                    if (indice == 3)
-                    {
-                        colore = Color.gray;
-                    }
-                    else
-                    {
-                        if (indice == 4)
-                        {
-                            colore = Color.green;
-                        }
-                        else
-                        {
-                            if (indice == 5)
-                            {
-                                colore = Color.magenta;
-                            }
-                            else
-                            {
-                                if (indice == 6)
-                                {
-                                    colore = Color.red;
-                                }
-                                else
-                                {
-                                    if (indice == 7)
-                                    {
-                                        colore = Color.white;
-                                    }
-                                    else
-                                    {
-                                        if (indice == 8)
-                                        {
-                                            colore = Color.yellow;
-                                        }
-                                        else
-                                        {
-                                            colore = Color.white;
-                                        }
-                                    }
-                                }
-                            }
-                        }
-                    }
-                }
-            }
+            colore = Color.white;
         }
         return colore;
     }
