@@ -23,8 +23,7 @@ public partial class ClassificaManager : MonoBehaviour
 	}
 	public void Start()
 	{
-		listaAutoManager = (ListaAutoManager)((GameObject.Find("ListaAuto") as GameObject).GetComponent("ListaAutoManager"));
-		return;
+		listaAutoManager = (ListaAutoManager)GameObject.Find("ListaAuto").GetComponent("ListaAutoManager");
 	}
 	/// <summary>
 	/// Every physics step re-ranks a copy of the car list by distance covered and writes 1-based
@@ -34,18 +33,16 @@ public partial class ClassificaManager : MonoBehaviour
 	{
 		classifica = listaAutoManager.lista.Clone() as GameObject[];
 		System.Array.Sort(classifica, Comparison);
-		var i = 0;
-		for (; i < (classifica).Length; i++)
+		for (var i = 0; i < classifica.Length; i++)
 		{
-			((classifica[i] as GameObject).GetComponent("Auto") as Auto).posizione = i + 1;
+			(classifica[i].GetComponent("Auto") as Auto).posizione = i + 1;
 		}
 		// In multiplayer, once the local player has finished, the end-of-race order is kept up to
 		// date as well.
-		if (Global.multiplayerEnabled && Global.autoPlayer && ((Global.autoPlayer as GameObject).GetComponent("Auto") as Auto).garaFinita)
+		if (Global.multiplayerEnabled && Global.autoPlayer && (Global.autoPlayer.GetComponent("Auto") as Auto).garaFinita)
 		{
 			updatePosizioneFineGaraMulti();
 		}
-		return;
 	}
 	/// <summary>
 	/// Builds simulated qualifying times: the fastest is tempoGiro within ±0.5 s, each next car
@@ -57,26 +54,22 @@ public partial class ClassificaManager : MonoBehaviour
 		tempoGiroPerQualifiche = tempoGiro;
 		listaTempiPerQualifiche = new float[nAuto];
 		listaDifferenzeTempiPerQualifiche = new float[nAuto];
-		var tempoAutoVeloce = 0.0f;
 		var random = UnityEngine.Random.Range(-0.5f, 0.5f);
-		tempoAutoVeloce = tempoGiro + random;
-		var nTemp = tempoAutoVeloce;
-		var i = 0;
-		for (i = 0; i < nAuto - 1; i++)
+		var tempoAutoVeloce = tempoGiro + random;
+		var tempoAuto = tempoAutoVeloce;
+		for (var i = 0; i < nAuto - 1; i++)
 		{
 			// Stores each time also as a gap to tempoGiro so split times for other track sections
 			// can reuse the same gaps.
-			listaDifferenzeTempiPerQualifiche[i] = nTemp - tempoGiro;
-			listaTempiPerQualifiche[i] = nTemp;
+			listaDifferenzeTempiPerQualifiche[i] = tempoAuto - tempoGiro;
+			listaTempiPerQualifiche[i] = tempoAuto;
 			random = Random.Range(0.1f, 0.5f);
-			nTemp += random;
+			tempoAuto += random;
 		}
-		return;
 	}
 	public void setPistaInfo(Pista pistaInfo_)
 	{
 		pistaInfo = pistaInfo_;
-		return;
 	}
 	/// <summary>
 	/// posizione is 1-based; it must be in 1..nAuto or the array index fails.
@@ -99,8 +92,7 @@ public partial class ClassificaManager : MonoBehaviour
 	{
 		var tempoPistaSceltaUpdated = pistaInfo.getTempoByType(tipoTempo, Global.difficoltaSceltaConEnum);
 		var i = 0;
-		i = 0;
-		for (; i < (listaTempiPerQualifiche).Length - 1; i++)
+		for (; i < listaTempiPerQualifiche.Length - 1; i++)
 		{
 			if (!(tempoPistaSceltaUpdated + listaDifferenzeTempiPerQualifiche[i] <= tempoIntertempo))
 			{
@@ -117,8 +109,7 @@ public partial class ClassificaManager : MonoBehaviour
 	public int getPosizioneFineQualifiche(float tempoGiro)
 	{
 		var i = 0;
-		i = 0;
-		for (; i < (listaTempiPerQualifiche).Length - 1; i++)
+		for (; i < listaTempiPerQualifiche.Length - 1; i++)
 		{
 			if (!(listaTempiPerQualifiche[i] <= tempoGiro))
 			{
@@ -129,20 +120,18 @@ public partial class ClassificaManager : MonoBehaviour
 	}
 	public void preCheckpoint()
 	{
-		return;
 	}
 	public void postCheckpoint()
 	{
-		return;
 	}
 	/// <summary>
 	/// Sort order for the live ranking: greater distance first, equal distances compare as 0.
 	/// </summary>
 	public int Comparison(GameObject x, GameObject y)
 	{
-		if (1 * ((x as GameObject).GetComponent("Auto") as Auto).distanzaPistaPercorsa >= 1 * ((y as GameObject).GetComponent("Auto") as Auto).distanzaPistaPercorsa)
+		if ((x.GetComponent("Auto") as Auto).distanzaPistaPercorsa >= (y.GetComponent("Auto") as Auto).distanzaPistaPercorsa)
 		{
-			if (1 * ((x as GameObject).GetComponent("Auto") as Auto).distanzaPistaPercorsa <= 1 * ((y as GameObject).GetComponent("Auto") as Auto).distanzaPistaPercorsa)
+			if ((x.GetComponent("Auto") as Auto).distanzaPistaPercorsa <= (y.GetComponent("Auto") as Auto).distanzaPistaPercorsa)
 			{
 				return 0;
 			}
@@ -163,21 +152,21 @@ public partial class ClassificaManager : MonoBehaviour
 	/// </summary>
 	public int ComparisonMulti(GameObject x, GameObject y)
 	{
-		var tempoX = ((x as GameObject).GetComponent("Auto") as Auto).tempoFineGara;
+		var tempoX = (x.GetComponent("Auto") as Auto).tempoFineGara;
 		if (tempoX == -1)
 		{
-			tempoX = ((x as GameObject).GetComponent("Auto") as Auto).ultimoTempoMulti;
+			tempoX = (x.GetComponent("Auto") as Auto).ultimoTempoMulti;
 		}
 		
-		var tempoY = ((y as GameObject).GetComponent("Auto") as Auto).tempoFineGara;
+		var tempoY = (y.GetComponent("Auto") as Auto).tempoFineGara;
 		if (tempoY == -1)
 		{
-			tempoY = ((y as GameObject).GetComponent("Auto") as Auto).ultimoTempoMulti;
+			tempoY = (y.GetComponent("Auto") as Auto).ultimoTempoMulti;
 		}
 		
-		if (1 * tempoX <= 1 * tempoY)
+		if (tempoX <= tempoY)
 		{
-			if (1 * tempoX >= 1 * tempoY)
+			if (tempoX >= tempoY)
 			{
 				return 0;
 			}
@@ -207,24 +196,19 @@ public partial class ClassificaManager : MonoBehaviour
 		
 		var raceManager = RaceManager.getInstance();
 		GooglePlayGames.BasicApi.Multiplayer.Participant participant = null;
-		var i = 0;
 		var removeList = new System.Collections.Generic.List<int>();
-		i = 0;
-		for (; i < (listaAutoManager.lista).Length; i++)
+		for (var i = 0; i < listaAutoManager.lista.Length; i++)
 		{
-			var nomeAutoi = (listaAutoManager.lista[i]).name;
-			var j = 0;
-			var foreach_array = autoDaRimuovere;
-			for (j = 0; j < (foreach_array).Length; j++)
+			var nomeAutoi = listaAutoManager.lista[i].name;
+			foreach (var item in autoDaRimuovere)
 			{
-				var item = foreach_array[j];
-				if (item && (item).name.Equals(nomeAutoi) && !((item as GameObject).GetComponent("Auto") as Auto).garaFinita)
+				if (item && item.name.Equals(nomeAutoi) && !(item.GetComponent("Auto") as Auto).garaFinita)
 				{
 					removeList.Add(i);
 					// Car names carry a four-character prefix before the participant id. The
 					// player's display name is used first, then the participant's, else an empty
 					// name.
-					participant = raceManager.GetParticipant((item).name.Substring(4));
+					participant = raceManager.GetParticipant(item.name.Substring(4));
 					testoEsito += (participant != null ? ((participant.Player != null && !string.IsNullOrEmpty(participant.Player.DisplayName)) ? participant.Player.DisplayName : participant.DisplayName) : string.Empty) + " " + testoAbbandonaMulti + "\n";
 				}
 				
@@ -235,10 +219,9 @@ public partial class ClassificaManager : MonoBehaviour
 			MessaggioOnScreen.visualizzaDialog(testoEsito, 5.0f, 30.0f, 50.0f);
 			// Rebuilds the list without the removed indices and destroys those objects; a car
 			// matched twice is still added twice to removeList, so the new length would be off.
-			var nuovaLista = new GameObject[(listaAutoManager.lista).Length - removeList.Count];
+			var nuovaLista = new GameObject[listaAutoManager.lista.Length - removeList.Count];
 			var index = 0;
-			i = 0;
-			for (; i < (listaAutoManager.lista).Length; i++)
+			for (var i = 0; i < listaAutoManager.lista.Length; i++)
 			{
 				if (!removeList.Contains(i))
 				{
@@ -253,7 +236,7 @@ public partial class ClassificaManager : MonoBehaviour
 			}
 			listaAutoManager.lista = nuovaLista;
 			// With only the local car left, the race is ended at once.
-			if ((listaAutoManager.lista).Length == 1)
+			if (listaAutoManager.lista.Length == 1)
 			{
 				fineGaraMulti(-1, true, (Global.autoPlayer.GetComponent("Auto") as Auto));
 			}
