@@ -23,10 +23,10 @@ public class SorpassoCollisionManagerLightShared : MonoBehaviour {
 	public static float fixDistanze2 = 8f;
 
 	void Start() {
-		auto = ((Transform) transform.parent.transform).GetComponent(typeof(Auto)) as Auto;
-		engine = ((Transform) transform.parent.transform).GetComponent(typeof(Engine)) as Engine;
-		specifiche = ((Transform) transform.parent.transform).GetComponent(typeof(Specifiche)) as Specifiche;
-		classificaManager = ((Transform) GameObject.Find("Classifica").transform).GetComponent(typeof(ClassificaManager)) as ClassificaManager;
+		auto = transform.parent.GetComponent(typeof(Auto)) as Auto;
+		engine = transform.parent.GetComponent(typeof(Engine)) as Engine;
+		specifiche = transform.parent.GetComponent(typeof(Specifiche)) as Specifiche;
+		classificaManager = GameObject.Find("Classifica").GetComponent(typeof(ClassificaManager)) as ClassificaManager;
 		ultimoUpdate = Time.time; // Update collider dopo 10 smoothDeltaTime
 		layerMask = 1 << LayerMask.NameToLayer("Pista");
 	}
@@ -43,10 +43,10 @@ public class SorpassoCollisionManagerLightShared : MonoBehaviour {
 	public void UpdateColliders(){
 		ultimoUpdate = Time.time;
 		
-		Transform k;
+		Transform colliderAvversario;
 		int i;
 
-		GameObject ob;
+		GameObject decisore;
 		bool colpitoPSX = false, colpitoPDX = false;
 		
 		// With an empty ranking nothing is written, so every sensor flag keeps its previous value.
@@ -60,13 +60,13 @@ public class SorpassoCollisionManagerLightShared : MonoBehaviour {
 			for ( i = Mathf.Max(auto.posizione-1,1); i>=Mathf.Max(auto.posizione-numeroAutoDaControllare,1); i--){ //dalle auto piu avanti
 				if ( (i!=auto.posizione) ){
 					// The ranking is 1-based by position: the car in position i is at index i-1.
-					k = ((Auto)classificaManager.classifica[i-1].GetComponent(typeof(Auto))).colliderAuto;
+					colliderAvversario = ((Auto)classificaManager.classifica[i-1].GetComponent(typeof(Auto))).colliderAuto;
 					
 					diffVelocita = (engine.velocita - ((Engine)classificaManager.classifica[i-1].GetComponent(typeof(Engine))).velocita);
 					
 					// With maxSpeed 330, the slow zone PSX3 is used below 10, and PSX2 is used
 					// when we close in by at least 41.25.
-					ob = (engine.velocita>=(specifiche.maxSpeed/fixDistanze1)) 
+					decisore = (engine.velocita>=(specifiche.maxSpeed/fixDistanze1)) 
 												? 
 											((diffVelocita>=specifiche.maxSpeed/fixDistanze2) ? 
 																			auto.DECISORE_PSX2 
@@ -76,14 +76,14 @@ public class SorpassoCollisionManagerLightShared : MonoBehaviour {
 											:
 											auto.DECISORE_PSX3;
 
-					//Mi sa che spesso qualcuno prova a prendere k.parent e mi crasha il gioco qui dentro
-					if( k != null && ((Transform)k.parent).gameObject != gameObject)
-						if(ob.renderer.bounds.Intersects(k.collider.bounds)){
+					//Mi sa che spesso qualcuno prova a prendere colliderAvversario.parent e mi crasha il gioco qui dentro
+					if( colliderAvversario != null && colliderAvversario.parent.gameObject != gameObject)
+						if(decisore.renderer.bounds.Intersects(colliderAvversario.collider.bounds)){
 							 colpitoPSX = true;
 						}
 				
-					if( k != null && ((Transform)k.parent).gameObject != gameObject)
-						if((ob == auto.DECISORE_PSX2 ? auto.DECISORE_PDX2 : ob == auto.DECISORE_PSX ? auto.DECISORE_PDX : auto.DECISORE_PDX3).renderer.bounds.Intersects(k.collider.bounds)){
+					if( colliderAvversario != null && colliderAvversario.parent.gameObject != gameObject)
+						if((decisore == auto.DECISORE_PSX2 ? auto.DECISORE_PDX2 : decisore == auto.DECISORE_PSX ? auto.DECISORE_PDX : auto.DECISORE_PDX3).renderer.bounds.Intersects(colliderAvversario.collider.bounds)){
 							 colpitoPDX = true;
 						}
 				}
@@ -101,16 +101,16 @@ public class SorpassoCollisionManagerLightShared : MonoBehaviour {
 			// ranking length.
 			for ( i=Mathf.Min(auto.posizione+numeroAutoDaControllare,classificaManager.classifica.Length); i>=Mathf.Max(auto.posizione-numeroAutoDaControllare,1); i-- ){
 				if ( (i!=auto.posizione) ){
-					k = ((Auto)classificaManager.classifica[i-1].GetComponent(typeof(Auto))).colliderAuto;
+					colliderAvversario = ((Auto)classificaManager.classifica[i-1].GetComponent(typeof(Auto))).colliderAuto;
 					
 									
-					if( k != null && ((Transform)k.parent).gameObject != gameObject)
-						if(auto.DECISORE_LASX.renderer.bounds.Intersects(k.collider.bounds)){
+					if( colliderAvversario != null && colliderAvversario.parent.gameObject != gameObject)
+						if(auto.DECISORE_LASX.renderer.bounds.Intersects(colliderAvversario.collider.bounds)){
 							 colpitoPSX = true;
 						}
 				
-					if( k != null && ((Transform)k.parent).gameObject != gameObject)
-						if(auto.DECISORE_LADX.renderer.bounds.Intersects(k.collider.bounds)){
+					if( colliderAvversario != null && colliderAvversario.parent.gameObject != gameObject)
+						if(auto.DECISORE_LADX.renderer.bounds.Intersects(colliderAvversario.collider.bounds)){
 							 colpitoPDX = true;
 						}
 				}
