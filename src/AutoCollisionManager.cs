@@ -14,13 +14,13 @@ public class AutoCollisionManager : MonoBehaviour
 	public static int debugCounter;
 	public void OnTriggerEnter(Collider other)
 	{
-		if ((other).gameObject.name == ("TraguardoArea") || ((other).gameObject.name.StartsWith("Checkpoint")))
+		if (other.gameObject.name == "TraguardoArea" || other.gameObject.name.StartsWith("Checkpoint"))
 		{
 			// Heading of the parent rigidbody's velocity; compared with the trigger's yaw, a gap
 			// over 90 degrees counts as crossing backwards.
-			var inverseDir = Quaternion.LookRotation((transform.parent).rigidbody.velocity).eulerAngles.y;
-			var dir = (other).transform.eulerAngles.y;
-			if ((other).gameObject.name == ("TraguardoArea") && !(Mathf.Abs(Utility.aggiustaAngolo(inverseDir - dir)) <= 90))
+			var dirVelocita = Quaternion.LookRotation(transform.parent.rigidbody.velocity).eulerAngles.y;
+			var dir = other.transform.eulerAngles.y;
+			if (other.gameObject.name == "TraguardoArea" && !(Mathf.Abs(Utility.aggiustaAngolo(dirVelocita - dir)) <= 90))
 			{
 				// Each backward crossing must be undone by a forward one before a finish can
 				// count, so reversing over the line and back never scores a lap.
@@ -28,23 +28,23 @@ public class AutoCollisionManager : MonoBehaviour
 			}
 			else
 			{
-				if ((other).gameObject.name == ("TraguardoArea") && auto.checkPointsAlContrario > 0)
+				if (other.gameObject.name == "TraguardoArea" && auto.checkPointsAlContrario > 0)
 				{
 					auto.checkPointsAlContrario--;
 				}
 				else
 				{
-					if ((other).gameObject.name == ("TraguardoArea"))
+					if (other.gameObject.name == "TraguardoArea")
 					{
 						auto.traguardo();
 					}
 					else
 					{
-						if (((other).gameObject.name.StartsWith("Checkpoint")))
+						if (other.gameObject.name.StartsWith("Checkpoint"))
 						{
 							// The checkpoint index is the last character of the name, so only
 							// single-digit suffixes (0-9) parse; "Checkpoint12" yields 2.
-							auto.checkPoint(int.Parse((((other).gameObject.name.Substring(((other).gameObject.name).Length - 1)))));
+							auto.checkPoint(int.Parse(other.gameObject.name.Substring(other.gameObject.name.Length - 1)));
 						}
 					}
 				}
@@ -53,16 +53,15 @@ public class AutoCollisionManager : MonoBehaviour
 		}
 		else
 		{
-			if ((other).gameObject.name == ("PistaBox"))
+			if (other.gameObject.name == "PistaBox")
 			{
 				auto.inBox(true);
 			}
-			else if ((other).transform == auto.actualPIA)
+			else if (other.transform == auto.actualPIA)
 			{
 				auto.updateNextPIA();
 			}
 		}
-		return;
 	}
 	/// <summary>
 	/// Exit keeps the backward counter in step with enter but never triggers a finish or
@@ -70,17 +69,17 @@ public class AutoCollisionManager : MonoBehaviour
 	/// </summary>
 	public void OnTriggerExit(Collider other)
 	{
-		if ((other).gameObject.name == ("TraguardoArea") || ((other).gameObject.name.StartsWith("Checkpoint")))
+		if (other.gameObject.name == "TraguardoArea" || other.gameObject.name.StartsWith("Checkpoint"))
 		{
-			var inverseDir = Quaternion.LookRotation((transform.parent).rigidbody.velocity).eulerAngles.y;
-			var dir = (other).transform.eulerAngles.y;
-			if ((other).gameObject.name == ("TraguardoArea") && !(Mathf.Abs(Utility.aggiustaAngolo(inverseDir - dir)) <= 90))
+			var dirVelocita = Quaternion.LookRotation(transform.parent.rigidbody.velocity).eulerAngles.y;
+			var dir = other.transform.eulerAngles.y;
+			if (other.gameObject.name == "TraguardoArea" && !(Mathf.Abs(Utility.aggiustaAngolo(dirVelocita - dir)) <= 90))
 			{
 				auto.checkPointsAlContrario++;
 			}
 			else
 			{
-				if ((other).gameObject.name == ("TraguardoArea") && auto.checkPointsAlContrario > 0)
+				if (other.gameObject.name == "TraguardoArea" && auto.checkPointsAlContrario > 0)
 				{
 					auto.checkPointsAlContrario--;
 				}
@@ -89,11 +88,10 @@ public class AutoCollisionManager : MonoBehaviour
 		}
 		else
 		{
-			if ((other).gameObject.name == ("PistaBox"))
+			if (other.gameObject.name == "PistaBox")
 			{
 				auto.inBox(false);
 			}
 		}
-		return;
 	}
 }

@@ -22,7 +22,7 @@ public class RuotaCollisionManager : MonoBehaviour
 
 	public void contaSterrato(Collider other, int delta)
 	{
-		if ((other).gameObject.layer != LayerMask.NameToLayer("Pista"))
+		if (other.gameObject.layer != LayerMask.NameToLayer("Pista"))
 			return;
 		if (transform == auto.colliderFL)
 			auto.engine.sterratoFL += delta;
