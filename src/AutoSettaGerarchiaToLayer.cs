@@ -15,8 +15,6 @@ public class AutoSettaGerarchiaToLayer : MonoBehaviour
 		// Zero means unset and becomes 1, so the tag is read from the direct parent.
 		if (nProfonditaTagPlayer == 0)
 			nProfonditaTagPlayer = 1;
-		if (!setToPlayerToo)
-			setToPlayerToo = false;
 		string tagPlayer = null;
 		var trans = transform;
 		try
@@ -25,14 +23,14 @@ public class AutoSettaGerarchiaToLayer : MonoBehaviour
 			// Going past the root throws and is logged, leaving tagPlayer null.
 			for (var i = 1; i <= nProfonditaTagPlayer; i++)
 			{
-				trans = (trans).parent;
+				trans = trans.parent;
 				if (i == nProfonditaTagPlayer)
-					tagPlayer = (trans).tag;
+					tagPlayer = trans.tag;
 			}
 		}
-		catch (System.Exception message)
+		catch (System.Exception e)
 		{
-			Debug.LogError((("FormulaAngel-Error ") + (message).TargetSite + " : " + (message).Message + " in AutoSettaGerarchiaToLayer.Start_1  " + (message).StackTrace), this);
+			Debug.LogError("FormulaAngel-Error " + e.TargetSite + " : " + e.Message + " in AutoSettaGerarchiaToLayer.Start_1  " + e.StackTrace, this);
 		}
 		
 		try
@@ -41,15 +39,13 @@ public class AutoSettaGerarchiaToLayer : MonoBehaviour
 			{
 				// A null tag from a failed walk differs from "Player", so the layer change still
 				// runs.
-				if (setToPlayerToo || (!setToPlayerToo && tagPlayer != ("Player")))
+				if (setToPlayerToo || (!setToPlayerToo && tagPlayer != "Player"))
 					Utility.changeLayersRecursively(transform, layerName);
 			}
 		}
-		catch (System.Exception message)
+		catch (System.Exception e)
 		{
-			Debug.LogError((("FormulaAngel-Error ") + (message).TargetSite + " : " + (message).Message + " in AutoSettaGerarchiaToLayer.Start_2  " + (message).StackTrace), this);
+			Debug.LogError("FormulaAngel-Error " + e.TargetSite + " : " + e.Message + " in AutoSettaGerarchiaToLayer.Start_2  " + e.StackTrace, this);
 		}
-		
-		return;
 	}
 }

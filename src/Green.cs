@@ -6,12 +6,8 @@ using UnityEngine;
 [System.Serializable]
 public class Green : MonoBehaviour
 {
-	public Green()
-	{
-	}
 	public void Start()
 	{
-		(transform).renderer.material.color = Color.green;
-		return;
+		transform.renderer.material.color = Color.green;
 	}
 }
