@@ -15,7 +15,7 @@ public class ColoriAuto
 	[System.NonSerialized]
 	public static string[] arrayNomiSetColori2 = new string[]{"Ferrrari", "Mercedess", "RedBulll", "Willliams", "McLarenn", "Lotuss", "Sauberr" };
 	[System.NonSerialized]
-	public static Texture[] arrayAutoTexture = new Texture[7];
+	public static Texture[] arrayAutoTexture = new Texture[nSetColori];
 	[System.NonSerialized]
 	public static Texture autoTextureDefault;
 	[System.NonSerialized]
@@ -23,7 +23,7 @@ public class ColoriAuto
 	public object nome;
 	public object nome2;
 	[System.NonSerialized]
-	public static string path = (Application.persistentDataPath + ("/CustomTextures/"));
+	public static string path = Application.persistentDataPath + "/CustomTextures/";
 	public ColoriAuto() : this(0)
 	{
 	}
@@ -35,19 +35,18 @@ public class ColoriAuto
 	{
 		if (index < nSetColori && index >= 0)
 		{
-			arrayAutoTexture[index] = RetrieveTexture((Resources.Load(("CarTextures/TextureAuto_") + ColoriAuto.arrayNomiSetColori[index])) as Texture2D, index);
+			arrayAutoTexture[index] = RetrieveTexture(Resources.Load("CarTextures/TextureAuto_" + ColoriAuto.arrayNomiSetColori[index]) as Texture2D, index);
 			autoTexture = arrayAutoTexture[index];
 			nome = ColoriAuto.arrayNomiSetColori[index];
 			nome2 = ColoriAuto.arrayNomiSetColori2[index];
 		}
 		else
 		{
-			autoTextureDefault = RetrieveTexture((Resources.Load(("CarTextures/TextureAuto_") + nomeSetColoriDefault)) as Texture2D, index);
+			autoTextureDefault = RetrieveTexture(Resources.Load("CarTextures/TextureAuto_" + nomeSetColoriDefault) as Texture2D, index);
 			autoTexture = autoTextureDefault;
 			nome = nomeSetColoriDefault;
 			nome2 = nomeSetColoriDefault;
 		}
-		return;
 	}
 	public static string getNameByIndex(int index)
 	{
@@ -59,13 +58,12 @@ public class ColoriAuto
 	}
 	public static void setRandomAutoMaterialColor(GameObject auto)
 	{
-		setAutoMaterialColorByIndex(auto, UnityEngine.Random.Range(0, (ColoriAuto.arrayNomiSetColori).Length));
+		setAutoMaterialColorByIndex(auto, UnityEngine.Random.Range(0, ColoriAuto.arrayNomiSetColori.Length));
 	}
 	public static void setAutoMaterialColorByIndex(GameObject auto, int index)
 	{
 		var colori = new ColoriAuto(index);
 		ColoriAuto.setAutoMaterialColor(auto, colori);
-		return;
 	}
 	public static void setAutoMaterialColor(GameObject auto, ColoriAuto colori)
 	{
@@ -85,7 +83,6 @@ public class ColoriAuto
 		{
 			Utility.changeMaterialTextureByName(auto.transform.Find("modello3d/f1_VVLP/Scocca"), "TextureAuto_base", colori.autoTexture);
 		}
-		return;
 	}
 	/// <summary>
 	/// 16x16 cell in a 4-column grid counted from the top row: index 5 gives x 16, y 32.
@@ -102,21 +99,18 @@ public class ColoriAuto
 	public static void SaveTexture(Texture2D texture, int index)
 	{
 		System.IO.Directory.CreateDirectory(ColoriAuto.path);
-		System.IO.File.WriteAllBytes(((ColoriAuto.path + ("TextureAuto_") + ColoriAuto.getTextureNameByIndex(index)) + (".png")), texture.EncodeToPNG());
-		return;
+		System.IO.File.WriteAllBytes(ColoriAuto.path + "TextureAuto_" + ColoriAuto.getTextureNameByIndex(index) + ".png", texture.EncodeToPNG());
 	}
 	public static void ResetTexture(int index)
 	{
-		if (System.IO.File.Exists(((ColoriAuto.path + ("TextureAuto_") + ColoriAuto.getTextureNameByIndex(index)) + (".png"))))
+		if (System.IO.File.Exists(ColoriAuto.path + "TextureAuto_" + ColoriAuto.getTextureNameByIndex(index) + ".png"))
 		{
-			System.IO.File.Delete(((ColoriAuto.path + ("TextureAuto_") + ColoriAuto.getTextureNameByIndex(index)) + (".png")));
+			System.IO.File.Delete(ColoriAuto.path + "TextureAuto_" + ColoriAuto.getTextureNameByIndex(index) + ".png");
 		}
-		
-		return;
 	}
 	public static bool isCustomized(int index)
 	{
-		return (System.IO.File.Exists(((ColoriAuto.path + ("TextureAuto_") + ColoriAuto.getTextureNameByIndex(index)) + (".png"))));
+		return System.IO.File.Exists(ColoriAuto.path + "TextureAuto_" + ColoriAuto.getTextureNameByIndex(index) + ".png");
 	}
 	/// <summary>
 	/// Returns a new texture filled from the saved PNG when one exists, otherwise the resource
@@ -124,18 +118,12 @@ public class ColoriAuto
 	/// </summary>
 	public static Texture2D RetrieveTexture(Texture2D texture, int index)
 	{
-		Texture2D retrieved;
-		if (System.IO.File.Exists(((ColoriAuto.path + ("TextureAuto_") + ColoriAuto.getTextureNameByIndex(index)) + (".png"))))
+		if (System.IO.File.Exists(ColoriAuto.path + "TextureAuto_" + ColoriAuto.getTextureNameByIndex(index) + ".png"))
 		{
-			var newTexture = new Texture2D((texture).width, (texture).height);
-			newTexture.LoadImage(System.IO.File.ReadAllBytes(((ColoriAuto.path + ("TextureAuto_") + ColoriAuto.getTextureNameByIndex(index)) + (".png"))));
-			retrieved = newTexture;
+			var newTexture = new Texture2D(texture.width, texture.height);
+			newTexture.LoadImage(System.IO.File.ReadAllBytes(ColoriAuto.path + "TextureAuto_" + ColoriAuto.getTextureNameByIndex(index) + ".png"));
+			return newTexture;
 		}
-		else
-		{
-			retrieved = texture;
-		}
-		
-		return retrieved;
+		return texture;
 	}
 }
