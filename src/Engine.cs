@@ -45,7 +45,6 @@ public class Engine : MonoBehaviour
 		indGiri1 = string.Empty;
 		indGiri2 = string.Empty;
 		cambia = string.Empty;
-		return;
 	}
 	public void Start()
 	{
@@ -55,7 +54,6 @@ public class Engine : MonoBehaviour
 		sterratoRR = 1;
 		suonoMarcia = (transform.Find("SuonoMarcia").GetComponent("AudioSource") as AudioSource);
 		auto = (GetComponent("Auto") as Auto);
-		return;
 	}
 	/// <summary>
 	/// Per-step speed, gear and rev model driven by the accelera and frena flags.
@@ -258,7 +256,6 @@ public class Engine : MonoBehaviour
 		}
 		
 		(GetComponent("AudioSource") as AudioSource).pitch = Mathf.Round((Mathf.Min(1f * giri / maxGiri * 2, 2f) + 1) * 10) / 10;
-		return;
 	}
 	public void marciaSu()
 	{
@@ -272,7 +269,6 @@ public class Engine : MonoBehaviour
 			}
 			
 		}
-		return;
 	}
 	public void marciaGiu()
 	{
@@ -286,6 +282,5 @@ public class Engine : MonoBehaviour
 			}
 			
 		}
-		return;
 	}
 }
