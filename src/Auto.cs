@@ -526,7 +526,7 @@ public class Auto : MonoBehaviour
 
         // A car counts as stopped when its nose moved less than 0.005 since the previous step.
         // Cars in the box are never counted as stopped.
-        if(lastPosition != null && Vector3.Distance(lastPosition, punta.transform.position) < 0.005f && !engine.inBox) {
+        if(Vector3.Distance(lastPosition, punta.transform.position) < 0.005f && !engine.inBox) {
             timerAutoFerma = timerAutoFerma + Time.deltaTime;
         } else {
             timerAutoFerma = 0;
@@ -717,10 +717,10 @@ public class Auto : MonoBehaviour
                 else if(distanzaDaCameraMain > distanzaModello1) modelloAllegeritoIndex = 1;
                 else modelloAllegeritoIndex = 0;
 
-                f1.SetActive(modelloAllegeritoIndex == 0 ? true : false);
-                f1_LP.SetActive(modelloAllegeritoIndex == 1 ? true : false);
-                f1_VLP.SetActive(modelloAllegeritoIndex == 2 ? true : false);
-                f1_VVLP.SetActive(modelloAllegeritoIndex == 3 ? true : false);
+                f1.SetActive(modelloAllegeritoIndex == 0);
+                f1_LP.SetActive(modelloAllegeritoIndex == 1);
+                f1_VLP.SetActive(modelloAllegeritoIndex == 2);
+                f1_VVLP.SetActive(modelloAllegeritoIndex == 3);
 
                 // The name label and sparks are toggled only when crossing the 50-unit threshold,
                 // so SetActive is not called every step. This list is built only for non-player
@@ -849,12 +849,12 @@ public class Auto : MonoBehaviour
             }
 
             // 28-02-2014 fix reset velocita'!
+            // A car whose engine reports more than 5 but whose rigidbody barely moves is treated
+            // as blocked, and its engine speed is zeroed so it cannot keep building force against
+            // the obstacle.
             if(Mathf.Abs(engine.velocita) > 5) if(this.rigidbody.velocity.magnitude < 0.2f) engine.velocita = 0;
 
             fixIndicatore();
-    		// A car whose engine reports more than 5 but whose rigidbody barely moves is treated
-    		// as blocked, and its engine speed is zeroed so it cannot keep building force against
-    		// the obstacle.
     		grounded = false;
 
             // nebbia acqua
