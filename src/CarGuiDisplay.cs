@@ -63,7 +63,7 @@ public class CarGuiDisplay : UnityEngine.MonoBehaviour{
     /// Needs Auto and Engine on the same object, plus scene objects named ListaAuto, GUI_Canvas,
     /// GUI_Ufficiale, PanelPosizioni and Classifica.
     /// </summary>
-    public  new virtual void Start(){
+    public  virtual void Start(){
         auto = ((Auto)(this.GetComponent(typeof(Auto))));
         engine = ((Engine)(this.GetComponent(typeof(Engine))));
         listaAutoManager = ((ListaAutoManager)(UnityEngine.GameObject.Find("ListaAuto").GetComponent(typeof(ListaAutoManager))));
@@ -97,7 +97,7 @@ public class CarGuiDisplay : UnityEngine.MonoBehaviour{
     /// <summary>
     /// Runs in LateUpdate so it reads engine values already set during this frame's Update calls.
     /// </summary>
-    public  new virtual void LateUpdate(){
+    public  virtual void LateUpdate(){
         this.UpdateAutoGui();
     }
 
@@ -107,20 +107,17 @@ public class CarGuiDisplay : UnityEngine.MonoBehaviour{
         float autoGraphGiri = 1F * (engine.giri - engine.minGiri) / (engine.maxGiri - engine.minGiri);
         // Adding 0.5 rounds to the nearest bar: 0.5 * 15 + 0.5 = 8, so bars 1 to 7 light.
         var autoGraph_nRighe = ((autoGraphGiri * 15) + 0.5F);
-        {
-            int ii = default(int);
-            ii = 1;
-            // Children IndGiri1 to IndGiri15 must exist under cockpitAuto; a bar is lit only while
-            // its index is below autoGraph_nRighe.
-            while (ii <= 15) {
-                if (!(autoGraph_nRighe <= ii)) {
-                    ((UnityEngine.TextMesh)(cockpitAuto.Find("IndGiri" + ii).GetComponent(typeof(UnityEngine.TextMesh)))).text = (".");
-                }
-                else {
-                    ((UnityEngine.TextMesh)(cockpitAuto.Find("IndGiri" + ii).GetComponent(typeof(UnityEngine.TextMesh)))).text = string.Empty;
-                }
-                ++ii;
+        int ii = 1;
+        // Children IndGiri1 to IndGiri15 must exist under cockpitAuto; a bar is lit only while
+        // its index is below autoGraph_nRighe.
+        while (ii <= 15) {
+            if (!(autoGraph_nRighe <= ii)) {
+                ((UnityEngine.TextMesh)(cockpitAuto.Find("IndGiri" + ii).GetComponent(typeof(UnityEngine.TextMesh)))).text = ".";
             }
+            else {
+                ((UnityEngine.TextMesh)(cockpitAuto.Find("IndGiri" + ii).GetComponent(typeof(UnityEngine.TextMesh)))).text = string.Empty;
+            }
+            ++ii;
         }
         ((UnityEngine.TextMesh)(VelocitaCockpitAuto.GetComponent(typeof(UnityEngine.TextMesh)))).text = UnityEngine.Mathf.Round(engine.velocita) + string.Empty;
         ((UnityEngine.TextMesh)(MarciaCockpitAuto.GetComponent(typeof(UnityEngine.TextMesh)))).text = engine.marcia < 0 ? "R" : engine.marcia + string.Empty;
@@ -129,18 +126,16 @@ public class CarGuiDisplay : UnityEngine.MonoBehaviour{
         // Position and rotation are reset before RotateAround because RotateAround is relative;
         // without this the needle would keep turning every frame.
         GUI_Ufficiale_IndicatoreGiri.position = original_GUI_Ufficiale_IndicatoreGiri_pos;
-        {
-            GUI_Ufficiale_IndicatoreGiri.rotation = original_GUI_Ufficiale_IndicatoreGiri_rot;
-            try {
-                // A NaN angle would corrupt the transform, so the needle is left at rest instead.
-                if (!float.IsNaN(GUI_Ufficiale_IndicatoreGiri.position.x) && !float.IsNaN(autoGraphGiri)) {
-                    // The needle sweeps clockwise up to 270 degrees at maxGiri; 0.5 gives -135
-                    // degrees.
-                    GUI_Ufficiale_IndicatoreGiri.RotateAround(GUI_Ufficiale.position, UnityEngine.Vector3.forward, (-autoGraphGiri) * 270);
-                }
+        GUI_Ufficiale_IndicatoreGiri.rotation = original_GUI_Ufficiale_IndicatoreGiri_rot;
+        try {
+            // A NaN angle would corrupt the transform, so the needle is left at rest instead.
+            if (!float.IsNaN(GUI_Ufficiale_IndicatoreGiri.position.x) && !float.IsNaN(autoGraphGiri)) {
+                // The needle sweeps clockwise up to 270 degrees at maxGiri; 0.5 gives -135
+                // degrees.
+                GUI_Ufficiale_IndicatoreGiri.RotateAround(GUI_Ufficiale.position, UnityEngine.Vector3.forward, (-autoGraphGiri) * 270);
             }
-            catch (System.Exception e) {
-            }
+        }
+        catch (System.Exception e) {
         }
         ((UnityEngine.TextMesh)(GUI_Ufficiale_Velocita.GetComponent(typeof(UnityEngine.TextMesh)))).text = UnityEngine.Mathf.Round(engine.velocita) + string.Empty;
         ((UnityEngine.TextMesh)(GUI_Ufficiale_Marcia.GetComponent(typeof(UnityEngine.TextMesh)))).text = engine.marcia < 0 ? "R" : engine.marcia + string.Empty;
@@ -154,22 +149,18 @@ public class CarGuiDisplay : UnityEngine.MonoBehaviour{
         // Once the race is finished, the final position is shown and the running timer freezes on
         // the last lap time.
         if (!auto.garaFinita) {
-            {
-                if (Global.isGara) {
-                    ((UnityEngine.UI.Text)(PosizioneText.GetComponent(typeof(UnityEngine.UI.Text)))).text = auto.posizione + "/" + listaAutoManager.lista.Length;
-                    ((UnityEngine.TextMesh)(PosizioneCockpitAuto.GetComponent(typeof(UnityEngine.TextMesh)))).text = "P" + string.Format("{0:000}", auto.posizione);
-                }
-                ((UnityEngine.UI.Text)(TempoAttuale.GetComponent(typeof(UnityEngine.UI.Text)))).text = Utility.FormatSeconds(auto.tempoAttualeGiro);
+            if (Global.isGara) {
+                ((UnityEngine.UI.Text)(PosizioneText.GetComponent(typeof(UnityEngine.UI.Text)))).text = auto.posizione + "/" + listaAutoManager.lista.Length;
+                ((UnityEngine.TextMesh)(PosizioneCockpitAuto.GetComponent(typeof(UnityEngine.TextMesh)))).text = "P" + string.Format("{0:000}", auto.posizione);
             }
+            ((UnityEngine.UI.Text)(TempoAttuale.GetComponent(typeof(UnityEngine.UI.Text)))).text = Utility.FormatSeconds(auto.tempoAttualeGiro);
         }
         else {
-            {
-                if (Global.isGara) {
-                    ((UnityEngine.UI.Text)(PosizioneText.GetComponent(typeof(UnityEngine.UI.Text)))).text = auto.posizioneFinale + string.Empty;
-                    ((UnityEngine.TextMesh)(PosizioneCockpitAuto.GetComponent(typeof(UnityEngine.TextMesh)))).text = "P" + string.Format("{0:000}", auto.posizioneFinale);
-                }
-                ((UnityEngine.UI.Text)(TempoAttuale.GetComponent(typeof(UnityEngine.UI.Text)))).text = Utility.FormatSeconds(auto.tempoUltimoGiro);
+            if (Global.isGara) {
+                ((UnityEngine.UI.Text)(PosizioneText.GetComponent(typeof(UnityEngine.UI.Text)))).text = auto.posizioneFinale + string.Empty;
+                ((UnityEngine.TextMesh)(PosizioneCockpitAuto.GetComponent(typeof(UnityEngine.TextMesh)))).text = "P" + string.Format("{0:000}", auto.posizioneFinale);
             }
+            ((UnityEngine.UI.Text)(TempoAttuale.GetComponent(typeof(UnityEngine.UI.Text)))).text = Utility.FormatSeconds(auto.tempoUltimoGiro);
         }
         // With a single car offline, the position and lap panels are hidden again every frame.
         if (Global.nAutoSinglePlayer == 1 && !Global.multiplayerEnabled) {
@@ -216,13 +207,9 @@ public class CarGuiDisplay : UnityEngine.MonoBehaviour{
         }
         else if (tipoTempo == Pista.TipoTempo.quarta && auto.giro == 1) {
             resetPanelPosizione();
-            {
-                ((UnityEngine.UI.Text)(panelPosizioni.transform.Find("Giro_TipoTempo").GetComponent(typeof(UnityEngine.UI.Text)))).text = Pista.getTipoTempoDescrByEnum(Pista.TipoTempo.quarta);
-            }
+            ((UnityEngine.UI.Text)(panelPosizioni.transform.Find("Giro_TipoTempo").GetComponent(typeof(UnityEngine.UI.Text)))).text = Pista.getTipoTempoDescrByEnum(Pista.TipoTempo.quarta);
             ((UnityEngine.UI.Text)(panelPosizioni.transform.Find("P1").GetComponent(typeof(UnityEngine.UI.Text)))).text = "1";
-            {
-                ((UnityEngine.UI.Text)(panelPosizioni.transform.Find("P1_Tempo").GetComponent(typeof(UnityEngine.UI.Text)))).text = Utility.FormatSeconds(classificaManager.getTempoIntertempoByPosizionePerQualifiche(1, Pista.TipoTempo.quarta));
-            }
+            ((UnityEngine.UI.Text)(panelPosizioni.transform.Find("P1_Tempo").GetComponent(typeof(UnityEngine.UI.Text)))).text = Utility.FormatSeconds(classificaManager.getTempoIntertempoByPosizionePerQualifiche(1, Pista.TipoTempo.quarta));
             numeroDiRigheGui = 1;
         }
         else {
@@ -232,17 +219,13 @@ public class CarGuiDisplay : UnityEngine.MonoBehaviour{
             ((UnityEngine.UI.Text)(PosizioneText.GetComponent(typeof(UnityEngine.UI.Text)))).text = posizione + "/" + Global.nAutoSinglePlayer;
             ((UnityEngine.TextMesh)(PosizioneCockpitAuto.GetComponent(typeof(UnityEngine.TextMesh)))).text = "P" + string.Format("{0:000}", posizione);
             resetPanelPosizione();
-            {
-                ((UnityEngine.UI.Text)(panelPosizioni.transform.Find("Giro_TipoTempo").GetComponent(typeof(UnityEngine.UI.Text)))).text = Pista.getTipoTempoDescrByEnum(tipoTempo);
-            }
+            ((UnityEngine.UI.Text)(panelPosizioni.transform.Find("Giro_TipoTempo").GetComponent(typeof(UnityEngine.UI.Text)))).text = Pista.getTipoTempoDescrByEnum(tipoTempo);
             // Three rows: the leader, the gap, and the player's own position and time, highlighted
             // blue.
             numeroDiRigheGui = 3;
             var tempoMeno1 = default(float);
             if (posizione > 1) {
-                {
-                    tempoMeno1 = classificaManager.getTempoIntertempoByPosizionePerQualifiche(1, tipoTempo);
-                }
+                tempoMeno1 = classificaManager.getTempoIntertempoByPosizionePerQualifiche(1, tipoTempo);
             }
             // When the player leads, row 2 shows the margin to this time and row 3 lists it under
             // position 2.
@@ -256,12 +239,8 @@ public class CarGuiDisplay : UnityEngine.MonoBehaviour{
                         ((UnityEngine.UI.Text)(panelPosizioni.transform.Find("P" + x + "_Tempo").GetComponent(typeof(UnityEngine.UI.Text)))).color = UnityEngine.Color.blue;
                     }
                     else {
-                        {
-                            ((UnityEngine.UI.Text)(panelPosizioni.transform.Find("P" + x).GetComponent(typeof(UnityEngine.UI.Text)))).text = "1";
-                        }
-                        {
-                            ((UnityEngine.UI.Text)(panelPosizioni.transform.Find("P" + x + "_Tempo").GetComponent(typeof(UnityEngine.UI.Text)))).text = Utility.FormatSeconds(classificaManager.getTopIntertempoPerQualifiche(tipoTempo));
-                        }
+                        ((UnityEngine.UI.Text)(panelPosizioni.transform.Find("P" + x).GetComponent(typeof(UnityEngine.UI.Text)))).text = "1";
+                        ((UnityEngine.UI.Text)(panelPosizioni.transform.Find("P" + x + "_Tempo").GetComponent(typeof(UnityEngine.UI.Text)))).text = Utility.FormatSeconds(classificaManager.getTopIntertempoPerQualifiche(tipoTempo));
                     }
                 }
                 else if (x == 2) {
@@ -294,14 +273,12 @@ public class CarGuiDisplay : UnityEngine.MonoBehaviour{
         }
         else {
             panelPosizioni.SetActive(true);
-            {
-                // Each row is 30 units tall, with one extra row for the split label and 5 of
-                // padding: 1 row gives 65, 3 rows give 125.
-                int altezzaPannello = (numeroDiRigheGui + 1) * 30 + 5;
-                UnityEngine.Vector2 PanelPosizioni_vector = ((UnityEngine.RectTransform)(panelPosizioni.GetComponent(typeof(UnityEngine.RectTransform)))).sizeDelta;
-                PanelPosizioni_vector.y = altezzaPannello;
-                ((UnityEngine.RectTransform)(panelPosizioni.GetComponent(typeof(UnityEngine.RectTransform)))).sizeDelta = PanelPosizioni_vector;
-            }
+            // Each row is 30 units tall, with one extra row for the split label and 5 of
+            // padding: 1 row gives 65, 3 rows give 125.
+            int altezzaPannello = (numeroDiRigheGui + 1) * 30 + 5;
+            UnityEngine.Vector2 PanelPosizioni_vector = ((UnityEngine.RectTransform)(panelPosizioni.GetComponent(typeof(UnityEngine.RectTransform)))).sizeDelta;
+            PanelPosizioni_vector.y = altezzaPannello;
+            ((UnityEngine.RectTransform)(panelPosizioni.GetComponent(typeof(UnityEngine.RectTransform)))).sizeDelta = PanelPosizioni_vector;
         }
         // After the wait, a race hides the panel, and practice replaces it with the leader's time
         // for the next split.
@@ -312,20 +289,14 @@ public class CarGuiDisplay : UnityEngine.MonoBehaviour{
         else {
             resetPanelPosizione();
             numeroDiRigheGui = 1;
-            {
-                ((UnityEngine.UI.Text)(panelPosizioni.transform.Find("Giro_TipoTempo").GetComponent(typeof(UnityEngine.UI.Text)))).text = Pista.getTipoTempoDescrByEnum(nextTipoTempo);
-            }
+            ((UnityEngine.UI.Text)(panelPosizioni.transform.Find("Giro_TipoTempo").GetComponent(typeof(UnityEngine.UI.Text)))).text = Pista.getTipoTempoDescrByEnum(nextTipoTempo);
             ((UnityEngine.UI.Text)(panelPosizioni.transform.Find("P1").GetComponent(typeof(UnityEngine.UI.Text)))).text = "1";
-            {
-                ((UnityEngine.UI.Text)(panelPosizioni.transform.Find("P1_Tempo").GetComponent(typeof(UnityEngine.UI.Text)))).text = Utility.FormatSeconds(classificaManager.getTempoIntertempoByPosizionePerQualifiche(1, nextTipoTempo));
-            }
+            ((UnityEngine.UI.Text)(panelPosizioni.transform.Find("P1_Tempo").GetComponent(typeof(UnityEngine.UI.Text)))).text = Utility.FormatSeconds(classificaManager.getTempoIntertempoByPosizionePerQualifiche(1, nextTipoTempo));
             panelPosizioni.SetActive(true);
-            {
-                int altezzaPannello = (numeroDiRigheGui + 1) * 30 + 5;
-                UnityEngine.Vector2 PanelPosizioni_vector = ((UnityEngine.RectTransform)(panelPosizioni.GetComponent(typeof(UnityEngine.RectTransform)))).sizeDelta;
-                PanelPosizioni_vector.y = altezzaPannello;
-                ((UnityEngine.RectTransform)(panelPosizioni.GetComponent(typeof(UnityEngine.RectTransform)))).sizeDelta = PanelPosizioni_vector;
-            }
+            int altezzaPannello = (numeroDiRigheGui + 1) * 30 + 5;
+            UnityEngine.Vector2 PanelPosizioni_vector = ((UnityEngine.RectTransform)(panelPosizioni.GetComponent(typeof(UnityEngine.RectTransform)))).sizeDelta;
+            PanelPosizioni_vector.y = altezzaPannello;
+            ((UnityEngine.RectTransform)(panelPosizioni.GetComponent(typeof(UnityEngine.RectTransform)))).sizeDelta = PanelPosizioni_vector;
         }
     }
 
@@ -335,9 +306,9 @@ public class CarGuiDisplay : UnityEngine.MonoBehaviour{
     /// </summary>
     public  virtual void resetPanelPosizione(){
         for (int x = 1; x <= 6; x++) {
-            ((UnityEngine.UI.Text)(panelPosizioni.transform.Find("P" + x).GetComponent(typeof(UnityEngine.UI.Text)))).text = (string.Empty);
+            ((UnityEngine.UI.Text)(panelPosizioni.transform.Find("P" + x).GetComponent(typeof(UnityEngine.UI.Text)))).text = string.Empty;
             ((UnityEngine.UI.Text)(panelPosizioni.transform.Find("P" + x).GetComponent(typeof(UnityEngine.UI.Text)))).color = UnityEngine.Color.black;
-            ((UnityEngine.UI.Text)(panelPosizioni.transform.Find("P" + x + "_Tempo").GetComponent(typeof(UnityEngine.UI.Text)))).text = (string.Empty);
+            ((UnityEngine.UI.Text)(panelPosizioni.transform.Find("P" + x + "_Tempo").GetComponent(typeof(UnityEngine.UI.Text)))).text = string.Empty;
             ((UnityEngine.UI.Text)(panelPosizioni.transform.Find("P" + x + "_Tempo").GetComponent(typeof(UnityEngine.UI.Text)))).color = UnityEngine.Color.black;
         }
     }
