@@ -16,9 +16,8 @@ public class InputAccelerometro : MonoBehaviour {
     /// 0.2, then 0.36, then 0.488.
     /// </summary>
     public virtual Vector3 lowpass () {
-        float lowPassFilterFactor = AccelerometerUpdateInterval / LowPassKernelWidthInSeconds;
         lowPassValue = Vector3.Lerp(lowPassValue, Input.acceleration, 0.2f);
-        return (lowPassValue);
+        return lowPassValue;
     }
 
     public virtual void Update() {

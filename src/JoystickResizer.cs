@@ -12,19 +12,16 @@ public class JoystickResizer : MonoBehaviour {
 		float screenWidth = 0.1f * Screen.width;
 		Debug.Log(screenWidth);
 		transform.localScale = Vector3.one * screenWidth / 2000;
-		float mod = transform.localScale.y * 1.7f;
 		Vector3 scale = transform.localScale;
-		scale.y = mod;
+		scale.y *= 1.7f;
 		transform.localScale = scale;
 
-		float newX = screenWidth / 1800;
 		Vector3 pos = transform.position;
-		pos.x = newX;
+		pos.x = screenWidth / 1800;
 		transform.position = pos;
 
-		float newY = screenWidth / 1800;
 		Vector3 pos2 = transform.position;
-		pos2.y = newY;
+		pos2.y = screenWidth / 1800;
 		transform.position = pos2;
 	}
 

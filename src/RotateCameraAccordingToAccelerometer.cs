@@ -4,10 +4,6 @@ public class RotateCameraAccordingToAccelerometer : MonoBehaviour
 {
 	public InputAccelerometro inputAccelerometro;
 	public bool rotateOnInclination;
-	public RotateCameraAccordingToAccelerometer ()
-	{
-	}
-
 	public virtual void Start ()
 	{
 		if (GameObject.Find ("InputAccelerometro")) {
@@ -17,7 +13,7 @@ public class RotateCameraAccordingToAccelerometer : MonoBehaviour
 
 	public virtual void Update ()
 	{
-		if ((rotateOnInclination && inputAccelerometro)) {
+		if (rotateOnInclination && inputAccelerometro) {
 			// Maps the smoothed sideways tilt to a roll, opposite in sign: an x of 0.5 rolls the
 			// camera to -45 degrees.
 			var angle = -inputAccelerometro.lowPassValue.x * 90;
@@ -29,10 +25,9 @@ public class RotateCameraAccordingToAccelerometer : MonoBehaviour
 			transform.localRotation = rot;
 		} else {
 			// With tilt rotation off or no accelerometer found, roll returns to level every frame.
-			var angle = 0;
 			var rot = transform.localRotation;
 			var rotEula = rot.eulerAngles;
-			rotEula.z = angle;
+			rotEula.z = 0;
 			rot.eulerAngles = rotEula;
 			transform.localRotation = rot;
 		}
@@ -42,10 +37,9 @@ public class RotateCameraAccordingToAccelerometer : MonoBehaviour
 	{
 
 		// Levels the roll on disable so the camera is not left tilted.
-		var angle = 0;
 		var rot = transform.localRotation;
 		var rotEula = rot.eulerAngles;
-		rotEula.z = angle;
+		rotEula.z = 0;
 		rot.eulerAngles = rotEula;
 		transform.localRotation = rot;
 	}

@@ -5,10 +5,6 @@ public class SmoothFollowMine : SmoothFollow
 {
 	public bool rotateOnInclination;
 	public InputAccelerometro inputAccelerometro;
-	public SmoothFollowMine ()
-	{
-	}
-
 	public virtual void Start ()
 	{
 		if (GameObject.Find ("InputAccelerometro")) {
@@ -35,7 +31,7 @@ public class SmoothFollowMine : SmoothFollow
 		transform.position = new Vector3(transform.position.x, currentHeight, transform.position.z);
 		// LookAt resets roll to the target's up, so the tilt roll must be applied after it.
 		transform.LookAt (target, target.up);
-		if ((rotateOnInclination && inputAccelerometro)) {
+		if (rotateOnInclination && inputAccelerometro) {
 			// Same mapping as elsewhere: x of 0.5 gives -45 degrees of roll.
 			var angle = -inputAccelerometro.lowPassValue.x * 90;
 			var rotaux = transform.eulerAngles;
